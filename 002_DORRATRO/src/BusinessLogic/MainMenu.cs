@@ -341,6 +341,32 @@ namespace DORRATRO.BusinessLogic
 			m_player.Data["exit"] = true;
 		}
 
+		private void HandlePlayPress(ButtonObject t)
+		{
+			Controlling = false;
+			ShowScene(this);
+			// Set after the scene is built: a scene that finds no flag opens under the intro
+			// comic. The next menu shows its reset and restore buttons.
+			m_player.Data["volatile_first_start"] = true;
+			FadeOut(this);
+			(Controller as GameController).AddAction(new SimpleAction(Remove, FadeDuration));
+		}
+
+		/// <summary>
+		/// Fades the visible sprites under obj, including the ornaments' ropes and figures.
+		/// </summary>
+		private static void FadeOut(WindowObject obj)
+		{
+			foreach (var child in obj.Children)
+			{
+				if (child != null && child.Visible)
+				{
+					child.Sprite.Fade(FadeDuration);
+					FadeOut(child);
+				}
+			}
+		}
+
 		private void ShowScene(Window caller)
 		{
 			(Controller as GameController).Windows.Add(Scene.LoadScene(Controller as GameController, "main.xml", m_player));

@@ -27,10 +27,15 @@ namespace DORRATRO.BusinessLogic
         private DummyObject m_suitcaseGame;
         private DummyObject m_cageGame;
 
+        private bool m_intro;
+
         public Scene(GameController controller, PlayerBase player, SpriteBase sprite)
             : base(controller, sprite, WindowFlags.Button)
         {
             m_player = player;
+            // MainMenu sets "volatile_first_start" only after building the scene, so the first
+            // Play of a device opens the room under the intro comic.
+            m_intro = !m_player.Data.ContainsKey("volatile_first_start");
 
             // When the scaled background is taller than the screen, shift it up by a third of the
             // overflow. For example, a screen height of 1080 and a scaled sprite height of 1536
@@ -295,6 +300,59 @@ namespace DORRATRO.BusinessLogic
             }
 
             return false;
+        }
+
+        public override bool Update()
+        {
+            if (m_intro)
+            {
+                m_intro = false;
+                GameSound.PlayMusic(null, null);
+                ShowComics("comix_main", "comix_main_text_1", "comix_main_text_2", "comix_main_text_3").OnClose += RealIntro;
+            }
+            // Progress made in a puzzle shows in the room once the player is back in it, so each
+            // reaction waits until the room is the only window and then runs once.
+            if (Controller.Windows.Count == 1)
+            {
+                if (m_player.Data.ContainsKey("lever_win") && !m_player.Data.ContainsKey("painting_shown"))
+                {
+                    m_player.Data["painting_shown"] = true;
+                    m_leverUp.Visible = true;
+                    m_leverDown.Visible = false;
+                    ShowPainting();
+                }
+                if (m_player.Data.ContainsKey("radio_win") && !m_player.Data.ContainsKey("medallion_shown"))
+                {
+                    m_player.Data["medallion_shown"] = true;
+                    ShowMedallion();
+                }
+                if (m_player.Data.ContainsKey("tv_win") && !m_player.Data.ContainsKey("truck_shown"))
+                {
+                    m_player.Data["truck_shown"] = true;
+                    ShowTruck();
+                }
+                if (m_player.Data.ContainsKey("lamp_put") && !m_player.Data.ContainsKey("cage_open"))
+                {
+                    m_lampLight.Visible = true;
+                    OpenCage();
+                }
+                // Final sets the key once; after the comic the room closes to the menu.
+                if (m_player.Data.ContainsKey("game_over"))
+                {
+                    m_player.Data.Remove("game_over");
+                    ShowComics("comix_final_en", "comix_final_en_text_1", "comix_final_en_text_2").OnClose += Remove;
+                }
+            }
+            return base.Update();
+        }
+
+        private BaseComics ShowComics(string preffix, params string[] textSprites)
+        {
+            var ctr = (GameController)Controller;
+            ctr.HideUI(300);
+            var comics = new BaseComics(ctr, m_player, preffix, new Vector2(541, 1236), textSprites);
+            Controller.Windows.Add(comics);
+            return comics;
         }
 
         private void ShowPainting()

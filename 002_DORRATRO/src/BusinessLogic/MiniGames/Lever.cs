@@ -102,6 +102,14 @@ namespace DORRATRO.BusinessLogic.MiniGames
             Player.RemoveItem("item_safetyfuse");
             GameSound.PlaySound("set");
         }
+
+        private void CompleteGame()
+        {
+            Player.Data["lever_win"] = true;
+            m_leverUp.Visible = false;
+            m_leverDown.Visible = true;
+            GameSound.PlaySound("lever");
+        }
     }
 
     public class Medallion : BaseCloseUp
