@@ -31,11 +31,11 @@ namespace DORRATRO.BusinessLogic
 
         public abstract void RegisterSpriteSubdivision(string id, int sourceAnimationId, int sourceFrame, int animationId, int width, int height);
 
-        public abstract void RegisterSpriteTemplate(string id, float scale, float collisionX, float collisionY, int detail);
+        public abstract void RegisterSpriteTemplate(string id, float scale = 1, float collisionX = 0, float collisionY = 0, int detail = 0);
 
-        public abstract void RegisterSpriteAnimation(string id, int animationId, string resourceId, string binResourceId, int frames, float speed, float pivotX, float pivotY);
+        public abstract void RegisterSpriteAnimation(string id, int animationId, string resourceId, string binResourceId, int frames, float speed = 0, float pivotX = 0, float pivotY = 0);
 
-        public abstract void RegisterSpriteAtlas(string resourceId, int flags);
+        public abstract void RegisterSpriteAtlas(string resourceId, int flags = 0);
 
         public abstract void LoadSpriteData(string id);
 

@@ -1,5 +1,4 @@
-using DummyObject;
-using Field.General;
+using static DORRATRO.BusinessLogic.DummyObject;
 using RunMobile;
 using RunMobile.UI;
 using RunMobile.Utility;

@@ -51,7 +51,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
         /// The help button flag is only set when a help screen name is given; skip and reset
         /// buttons are built only alongside the help button.
         /// </summary>
-        protected BaseMiniGame(GameController controller, SpriteBase sprite, PlayerBase player, string helpScreen, int helpFrame, string purchaseId) :
+        protected BaseMiniGame(GameController controller, SpriteBase sprite, PlayerBase player, string helpScreen, int helpFrame, string purchaseId = null) :
             this(controller, sprite, player, string.IsNullOrEmpty(helpScreen)
                 ? WindowFlags.CloseButton
                 : (WindowFlags.CloseButton | WindowFlags.ShowHelpButton), helpScreen, helpFrame)
