@@ -1,0 +1,9 @@
+// Stand-in for Xamarin.Android's Android.Views.KeyEventActions.
+namespace Android.Views
+{
+    public enum KeyEventActions
+    {
+        Down = 0,
+        Up = 1,
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Xamarin.Android's Android.Views.WindowManagerFlags.
+using System;
+
+namespace Android.Views
+{
+    [Flags]
+    public enum WindowManagerFlags
+    {
+        KeepScreenOn = 0x80,
+        Dither = 0x1000,
+    }
+}
