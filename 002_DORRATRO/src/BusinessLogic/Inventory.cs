@@ -53,6 +53,12 @@ namespace DORRATRO.BusinessLogic
             get { return new Vector2(0, Controller.ScreenHeight); }
         }
 
+        /// <summary>The bar belongs to the room: it is drawn and touched only while one is open.</summary>
+        private bool InRoom
+        {
+            get { return Controller.Windows.List.Exists(w => w is Scene); }
+        }
+
         private Vector2 SlotPosition(int index)
         {
             return new Vector2((index + 0.5f) * Sprite.Size.X / m_slots, PanelSize / 2);
@@ -133,6 +139,10 @@ namespace DORRATRO.BusinessLogic
         /// </summary>
         public override bool Touch(float x, float y, bool press, bool unpress, int pointer)
         {
+            if (!InRoom)
+            {
+                return false;
+            }
             if (m_drag != null)
             {
                 m_drag.Position = ToLocal(x, y) + m_dragShift;
@@ -168,6 +178,11 @@ namespace DORRATRO.BusinessLogic
                 return true;
             }
             return false;
+        }
+
+        public override bool Draw(object canvas)
+        {
+            return !InRoom || base.Draw(canvas);
         }
 
         public void SwitchMinimized()
