@@ -29,7 +29,7 @@ namespace DORRATRO.Tests
             Player.Data["system_lang"] = "en";
             foreach (var key in progress)
                 Player.Data[key] = true;
-            Game = new BaseGame(Player);
+            Game = new DORRATRO.Android.GameAndroid(Player);
             Run(50);
         }
 
@@ -78,11 +78,10 @@ namespace DORRATRO.Tests
             Run(30);
         }
 
-        /// <summary>Presses Play above the inventory bar and waits until the menu has faded away.</summary>
+        /// <summary>Presses Play and waits until the menu has faded away.</summary>
         public void Play()
         {
-            var s = Drawn("play_button");
-            Tap(s.X + s.Width / 2, s.Y + 30, 900);
+            Tap("play_button", 900);
         }
     }
 }
