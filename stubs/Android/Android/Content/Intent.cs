@@ -1,6 +1,7 @@
 // Stand-in for Android's android.content.Intent, a Java object in the in-process Java bridge.
 namespace Android.Content
 {
+    [Android.Runtime.Register("android/content/Intent", DoNotGenerateAcw = true)]
     public class Intent : Java.Lang.Object
     {
         public const string ActionView = "android.intent.action.VIEW";
