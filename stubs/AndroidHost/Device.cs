@@ -14,6 +14,7 @@ using Android.Content.Res;
 using Android.Util;
 using Android.Views;
 using OpenTK.Platform.Android;
+using Activity = Android.App.Activity;
 
 namespace AndroidHost
 {
