@@ -1,0 +1,130 @@
+using System.Linq;
+using DORRATRO.BusinessLogic.MiniGames;
+using Xunit;
+
+namespace DORRATRO.Tests
+{
+    /// <summary>
+    /// The last puzzles of the room, played with the items that open them. Each pop-up is drawn at
+    /// scale 1, so its points are its own coordinates plus where it stands on the screen.
+    /// </summary>
+    public class ClockFridgeChessFinalTests
+    {
+        /// <summary>A touch pressed at the first point, moved through the others, let go at the last.</summary>
+        private static void Drag(TestGame game, params float[] xy)
+        {
+            game.Game.OnTouch(xy[0], xy[1], true, false, 0);
+            for (int i = 2; i < xy.Length; i += 2)
+                game.Game.OnTouch(xy[i], xy[i + 1], false, false, 0);
+            game.Game.OnTouch(xy[xy.Length - 2], xy[xy.Length - 1], false, true, 0);
+            game.Run(30);
+        }
+
+        private static void Drop(TestGame game, string item, float x, float y)
+        {
+            var icon = game.Drawn(item);
+            Drag(game, icon.X + icon.Width / 2, icon.Y + icon.Height / 2, x, y);
+        }
+
+        private static TestGame Room(string[] items, params string[] progress)
+        {
+            var game = new TestGame(progress.Concat(new[] { "volatile_first_start" }).ToArray());
+            foreach (var item in items)
+                game.Player.AddItem(item, -1, -1);
+            game.Play();
+            return game;
+        }
+
+        [Fact]
+        public void Clock_SetToZeroFortyGivesTheLighter()
+        {
+            var game = Room(new[] { "item_arrow", "item_gear" });
+            game.Tap(537, 537, 400);
+            game.Drop("item_gear", "clock_axle");
+            game.Drop("item_arrow", "clock_back");
+
+            // The minute hand, pivoting at 1024, 710, dragged clockwise from 12 to 8 o'clock.
+            Drag(game, 1024, 450, 1274, 710, 1024, 960, 800, 845);
+            Assert.True(game.Player.Data.ContainsKey("clock_open"));
+            Assert.Equal(0, game.Player.Data["clock_hours"]);
+            Assert.Equal(40, game.Player.Data["clock_minutes"]);
+
+            game.Run(1000);
+            game.Tap("clock_lighter");
+            Assert.True(game.Player.Data.ContainsKey("clock_win"));
+            Assert.Equal(new[] { "item_lighter" }, game.Player.Items);
+        }
+
+        [Fact]
+        public void Fridge_SortedMagnetsAndTheLighterGiveTheKing()
+        {
+            // Magnets 3 and 4 (targets 2 and 3) swapped; the slots are 350 apart from 321, 608.
+            var game = Room(new[] { "item_magnet_03", "item_magnet_05", "item_lighter" });
+            game.Player.Data["fridge_data"] = "0;1;3;2;4;";
+            game.Tap(1864, 744, 400);
+            Drop(game, "item_magnet_03", 1371, 608);
+            game.Run(250);
+            Drop(game, "item_magnet_05", 1721, 608);
+            Assert.False(game.Player.Data.ContainsKey("fridge_open"));
+
+            Drag(game, 1021, 608, 1371, 608);
+            Assert.True(game.Player.Data.ContainsKey("fridge_open"));
+            Assert.Equal("0;1;2;3;4;", game.Player.Data["fridge_data"]);
+
+            game.Run(3400);
+            Drop(game, "item_lighter", 1024, 700);
+            game.Run(7100);
+            Assert.Null(game.Drawn("frige_ice"));
+            game.Tap("fridge_king");
+            Assert.True(game.Player.Data.ContainsKey("fridge_win"));
+            Assert.Equal(new[] { "item_king" }, game.Player.Items);
+        }
+
+        [Fact]
+        public void Chess_KingBroughtToItsCellOpensTheBox()
+        {
+            var game = Room(new[] { "item_king" });
+            game.Tap(132, 1029, 400);
+            game.Drop("item_king", "chess_back");
+            game.Run(3400);
+
+            // Moves of the white pieces, from cell to cell of the 5x4 board.
+            var moves = "13 17 9 13 14 9 18 14 19 18 13 19 17 13 18 17 14 18 9 14 13 9 19 13 14 19 18 14 17 18 13 17 18 13 14 18 13 14 9 13 14 9 18 14 19 18 13 19 17 13 18 17"
+                .Split(' ').Select(int.Parse).ToArray();
+            for (int i = 0; i < moves.Length; i += 2)
+            {
+                Assert.False(game.Player.Data.ContainsKey("chess_win"));
+                int from = moves[i], to = moves[i + 1];
+                Drag(game, 536.5f + 243 * (from % 5), 334.5f + 243 * (from / 5), 536.5f + 243 * (to % 5), 334.5f + 243 * (to / 5));
+            }
+
+            game.Run(3200);
+            Assert.True(game.Player.Data.ContainsKey("chess_win"));
+            Assert.Empty(game.Player.Items);
+        }
+
+        [Fact]
+        public void Final_ScissorsOpenTheCaseAndCutTheRopes()
+        {
+            // Coins, pipes and cloud done, both blades found: the scissors are one step from whole.
+            var game = Room(new[] { "item_scissor_top", "item_scissor_bottom" }, "chess_win", "suitcase_open", "final_spray_taken",
+                "final_spray_bulb_put", "final_pipe_game_win", "final_cloud_moved", "final_coin_game_win", "final_scissors_top_taken",
+                "final_scissors_bottom_taken");
+            game.Tap(1024, 844, 400);
+            game.Drop("item_scissor_top", "scissor_part");
+            game.Run(250);
+            game.Drop("item_scissor_bottom", "scissor_part");
+
+            game.Tap("scissor_part", 2700);
+            Assert.True(game.Player.Data.ContainsKey("final_open"));
+            Assert.Null(game.Drawn("suitcase_top"));
+            Assert.NotNull(game.Drawn("rope_1"));
+
+            game.Drop("item_scissor", "suitcase_inside_back");
+            game.Run(6000);
+            Assert.Empty(game.Player.Items);
+            Assert.IsType<BaseComics>(game.Top);
+            Assert.Null(game.Drawn("rope_1"));
+        }
+    }
+}
