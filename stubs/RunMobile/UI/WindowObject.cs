@@ -43,7 +43,8 @@ namespace RunMobile.UI
 
         public WindowObject Parent { get; private set; }
 
-        public List<WindowObject> Children { get { return m_children; } }
+        /// <summary>A copy, so a caller may remove children while it goes through them.</summary>
+        public List<WindowObject> Children { get { return new List<WindowObject>(m_children); } }
 
         public Vector2 Position { get { return m_position; } set { m_position = value; } }
 
