@@ -336,6 +336,8 @@ namespace DORRATRO.BusinessLogic
                     m_lampLight.Visible = true;
                     OpenCage();
                 }
+                // The magnet taken in the cage leaves the room's picture too.
+                m_cageMagnet.Visible &= !m_player.Data.ContainsKey("cage_win");
                 // Final sets the key once; after the comic the room closes to the menu.
                 if (m_player.Data.ContainsKey("game_over"))
                 {
