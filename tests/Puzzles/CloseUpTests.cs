@@ -34,6 +34,8 @@ namespace DORRATRO.Tests
             game.Tap("cage_magnet");
             Assert.True(game.Player.Data.ContainsKey("cage_win"));
             Assert.Contains("item_magnet", game.Player.Items);
+            game.Tap("close_button", 700);
+            Assert.Null(game.Drawn("cage_magnet_main"));
         }
 
         [Fact]
