@@ -74,7 +74,7 @@ namespace AndroidHost
                 try {
                     assembly = Assembly.Load(AssemblyName.GetAssemblyName(file));
                 }
-                catch (BadImageFormatException) {
+                catch (Exception e) when (e is BadImageFormatException || e is FileNotFoundException || e is FileLoadException) {
                     continue;
                 }
                 if (!assembly.GetReferencedAssemblies().Any(r => r.Name == android)) {
@@ -171,9 +171,15 @@ namespace AndroidHost
         public List<string> Screen()
         {
             var lines = RunMobile.OpenGL.GL.Instance.Drawn.Select(s => string.Format(CultureInfo.InvariantCulture,
-                "sprite {0} {1:0.#} {2:0.#} {3:0.#} {4:0.#} {5:0.##}", s.Name, s.X, s.Y, s.Width, s.Height, s.Alpha)).ToList();
+                "sprite {0} {1} {2} {3} {4} {5:0.##}", s.Name, Round(s.X), Round(s.Y), Round(s.Width), Round(s.Height), s.Alpha)).ToList();
             lines.AddRange(RunMobile.Utility.GameSound.TakeRequested().Select(s => "sound " + s));
             return lines;
+        }
+
+        /// <summary>Tenths of a pixel, with no negative zero.</summary>
+        private static double Round(float value)
+        {
+            return Math.Round(value, 1) + 0.0;
         }
 
         /// <summary>

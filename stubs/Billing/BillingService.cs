@@ -21,15 +21,12 @@ namespace play.billing.v3
 
         private readonly IPlayListener m_listener;
 
-        private readonly string m_publicKey;
-
         private readonly Dictionary<int, TaskCompletionSource<Response>> m_pending = new Dictionary<int, TaskCompletionSource<Response>>();
 
         public BillingService(Activity activity, IPlayListener listener, string publicKey)
         {
             m_activity = activity;
             m_listener = listener;
-            m_publicKey = publicKey;
         }
 
         public bool Connected { get; private set; }

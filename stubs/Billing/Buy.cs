@@ -9,12 +9,9 @@ namespace play.billing.v3
             : base(itemType, requestId)
         {
             Sku = sku;
-            DeveloperPayload = developerPayload;
         }
 
         public string Sku { get; private set; }
-
-        public string DeveloperPayload { get; private set; }
 
         internal override Task<Response> Send(BillingService service)
         {

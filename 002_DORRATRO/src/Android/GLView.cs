@@ -206,6 +206,7 @@ namespace DORRATRO.Android
                           foreach (var i in t.Result.PurchasedItems) {
                               HandlePurchase(i.Sku, i.Sku.Substring(i.Sku.LastIndexOf(".")+1), true, string.Empty, 0);
                           }
+                          UpdateProgress(false);
                         }
                         else {
                           HandlePurchase("restore", "restore", false, t.Result.Message, t.Result.ResponseCode);
