@@ -112,6 +112,7 @@ namespace DORRATRO.Tests
             var data = app.Game.Player.Data;
             Assert.Empty(app.Game.Player.Items);
             Assert.False(data.ContainsKey("painting_shown"));
+            Assert.Equal("en", data["system_lang"]);
             Assert.Equal(false, data["volatile_sound"]);
             Assert.Equal(true, data["volatile_purchase_skip_chess"]);
             Assert.Equal(true, app.Saved.All["volatile_purchase_skip_chess"]);
