@@ -401,10 +401,10 @@ namespace DORRATRO.BusinessLogic.MiniGames
             // Input stays off during the whole opening sequence. It comes back in OpenBox.
             Controlling = false; // Запрещаем управление
 
-            UpdateHelpVisibility();
             // Set the flag right away so that a reload during the animation comes back with the
             // box open.
             Player.Data["shoe_box_open"] = true;
+            UpdateHelpVisibility();
             for (int i = 0; i < m_buttons.Length; i++)
             {
                 m_buttons[i].Sprite.Fade(AppearDuration);
