@@ -21,16 +21,23 @@ namespace DORRATRO.Tests
 
         public TestGame(params string[] progress)
         {
-            // Atlases belong to a controller, but the menu and the scene register them once per
-            // process: a new game needs them registered again.
-            foreach (var type in new[] { typeof(MainMenu), typeof(Scene) })
-                type.GetField("s_registered", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            ForgetRegistrations();
             GL.Init(2048, 1536);
             Player.Data["system_lang"] = "en";
             foreach (var key in progress)
                 Player.Data[key] = true;
             Game = new DORRATRO.Android.GameAndroid(Player);
             Run(50);
+        }
+
+        /// <summary>
+        /// Atlases belong to a controller, but the menu and the scene register them once per
+        /// process: a new game needs them registered again.
+        /// </summary>
+        public static void ForgetRegistrations()
+        {
+            foreach (var type in new[] { typeof(MainMenu), typeof(Scene) })
+                type.GetField("s_registered", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         }
 
         /// <summary>Draws frames for ms milliseconds.</summary>
@@ -67,15 +74,22 @@ namespace DORRATRO.Tests
             Tap(s.X + s.Width / 2, s.Y + s.Height / 2, wait);
         }
 
+        /// <summary>A touch pressed at the first point, moved through the others, let go at the last.</summary>
+        public void Drag(params float[] xy)
+        {
+            Game.OnTouch(xy[0], xy[1], true, false, 0);
+            for (int i = 2; i < xy.Length; i += 2)
+                Game.OnTouch(xy[i], xy[i + 1], false, false, 0);
+            Game.OnTouch(xy[xy.Length - 2], xy[xy.Length - 1], false, true, 0);
+            Run(30);
+        }
+
         /// <summary>Drags an item from the inventory and lets it go over the sprite.</summary>
         public void Drop(string item, string sprite)
         {
             var from = Drawn(item);
             var to = Drawn(sprite);
-            Game.OnTouch(from.X + from.Width / 2, from.Y + from.Height / 2, true, false, 0);
-            Game.OnTouch(to.X + to.Width / 2, to.Y + to.Height / 2, false, false, 0);
-            Game.OnTouch(to.X + to.Width / 2, to.Y + to.Height / 2, false, true, 0);
-            Run(30);
+            Drag(from.X + from.Width / 2, from.Y + from.Height / 2, to.X + to.Width / 2, to.Y + to.Height / 2);
         }
 
         /// <summary>Presses Play and waits until the menu has faded away.</summary>

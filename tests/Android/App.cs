@@ -25,8 +25,7 @@ namespace DORRATRO.Tests
             // A new process: no running game and no atlases registered yet.
             var game = typeof(MainActivity).Assembly;
             game.GetType("DORRATRO.Android.GLView").GetField("m_game", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            typeof(MainMenu).GetField("s_registered", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            typeof(Scene).GetField("s_registered", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            TestGame.ForgetRegistrations();
             BillingService.SetOwnedItems();
             Console.SetOut(Output);
             Device = new Device(2048, 1536, 320, DataDir);

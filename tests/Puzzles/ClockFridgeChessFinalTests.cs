@@ -10,20 +10,10 @@ namespace DORRATRO.Tests
     /// </summary>
     public class ClockFridgeChessFinalTests
     {
-        /// <summary>A touch pressed at the first point, moved through the others, let go at the last.</summary>
-        private static void Drag(TestGame game, params float[] xy)
-        {
-            game.Game.OnTouch(xy[0], xy[1], true, false, 0);
-            for (int i = 2; i < xy.Length; i += 2)
-                game.Game.OnTouch(xy[i], xy[i + 1], false, false, 0);
-            game.Game.OnTouch(xy[xy.Length - 2], xy[xy.Length - 1], false, true, 0);
-            game.Run(30);
-        }
-
         private static void Drop(TestGame game, string item, float x, float y)
         {
             var icon = game.Drawn(item);
-            Drag(game, icon.X + icon.Width / 2, icon.Y + icon.Height / 2, x, y);
+            game.Drag(icon.X + icon.Width / 2, icon.Y + icon.Height / 2, x, y);
         }
 
         private static TestGame Room(string[] items, params string[] progress)
@@ -44,7 +34,7 @@ namespace DORRATRO.Tests
             game.Drop("item_arrow", "clock_back");
 
             // The minute hand, pivoting at 1024, 710, dragged clockwise from 12 to 8 o'clock.
-            Drag(game, 1024, 450, 1274, 710, 1024, 960, 800, 845);
+            game.Drag(1024, 450, 1274, 710, 1024, 960, 800, 845);
             Assert.True(game.Player.Data.ContainsKey("clock_open"));
             Assert.Equal(0, game.Player.Data["clock_hours"]);
             Assert.Equal(40, game.Player.Data["clock_minutes"]);
@@ -67,7 +57,7 @@ namespace DORRATRO.Tests
             Drop(game, "item_magnet_05", 1721, 608);
             Assert.False(game.Player.Data.ContainsKey("fridge_open"));
 
-            Drag(game, 1021, 608, 1371, 608);
+            game.Drag(1021, 608, 1371, 608);
             Assert.True(game.Player.Data.ContainsKey("fridge_open"));
             Assert.Equal("0;1;2;3;4;", game.Player.Data["fridge_data"]);
 
@@ -95,7 +85,7 @@ namespace DORRATRO.Tests
             {
                 Assert.False(game.Player.Data.ContainsKey("chess_win"));
                 int from = moves[i], to = moves[i + 1];
-                Drag(game, 536.5f + 243 * (from % 5), 334.5f + 243 * (from / 5), 536.5f + 243 * (to % 5), 334.5f + 243 * (to / 5));
+                game.Drag(536.5f + 243 * (from % 5), 334.5f + 243 * (from / 5), 536.5f + 243 * (to % 5), 334.5f + 243 * (to / 5));
             }
 
             game.Run(3200);

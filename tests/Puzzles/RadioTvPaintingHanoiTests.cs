@@ -36,7 +36,7 @@ namespace DORRATRO.Tests
             game.Drop("item_insulating_tape", "tv_spark");
             var back = game.Drawn("back_tv");
             var knob = game.Drawn("item_knob_tv");
-            Swipe(game, knob.X + 64, knob.Y + 64, back.X + 982, back.Y + 266);
+            game.Drag(knob.X + 64, knob.Y + 64, back.X + 982, back.Y + 266);
             game.Tap("tv_knob", 400);
             Assert.NotNull(game.Drawn("tv_noise"));
 
@@ -60,7 +60,7 @@ namespace DORRATRO.Tests
             game.Tap("main_painting", 400);
             var from = game.Drawn("painting_picture#0");
             var to = game.Drawn("painting_picture#1");
-            Swipe(game, from.X + 86, from.Y + 78, to.X + 86, to.Y + 78);
+            game.Drag(from.X + 86, from.Y + 78, to.X + 86, to.Y + 78);
             game.Run(150);
             Assert.True(game.Player.Data.ContainsKey("painting_open"));
 
@@ -85,15 +85,6 @@ namespace DORRATRO.Tests
             game.Tap("hanoi_tape");
             Assert.True(game.Player.Data.ContainsKey("hanoi_win"));
             Assert.Contains("item_insulating_tape", game.Player.Items);
-        }
-
-        /// <summary>A press, one move and a release, as a finger drags.</summary>
-        private static void Swipe(TestGame game, float x, float y, float toX, float toY)
-        {
-            game.Game.OnTouch(x, y, true, false, 0);
-            game.Game.OnTouch(toX, toY, false, false, 0);
-            game.Game.OnTouch(toX, toY, false, true, 0);
-            game.Run(30);
         }
     }
 }

@@ -77,9 +77,6 @@ namespace RunMobile.OpenGL
 
         public override object Tag { get { return m_tag; } set { m_tag = value; } }
 
-        /// <summary>The alpha the sprite draws with now.</summary>
-        public float Alpha { get { return m_alpha; } }
-
         private int FrameCount { get { return m_animation.Atlas.Sprites.Length; } }
 
         public override bool HitTest(float px, float py)

@@ -6,7 +6,6 @@ namespace RunMobile.Utility
 {
     public static class GameSound
     {
-        private static readonly Dictionary<string, int> s_files = new Dictionary<string, int>();
         private static readonly List<string> s_requested = new List<string>();
 
         public static bool SoundEnabled { get; set; } = true;
@@ -24,9 +23,9 @@ namespace RunMobile.Utility
         {
         }
 
+        /// <summary>There is no audio to load.</summary>
         public static void LoadFile(int id, string name)
         {
-            s_files[name] = id;
         }
 
         public static void Clean()
