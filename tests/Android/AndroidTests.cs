@@ -38,6 +38,11 @@ namespace DORRATRO.Tests
         public void BackClosesThePopUpThenLeavesTheRoomForTheMenu()
         {
             using var app = PlayAgain();
+            // A pause in the room stops the music; the resume brings it back.
+            app.Device.Pause();
+            app.Device.Resume();
+            app.Device.Wait(100);
+            Assert.Equal("music_game", GameSound.Music);
             app.Device.Tap(1742, 1000);
             app.Device.Wait(600);
             Assert.Equal(2, app.Game.Windows.Count);

@@ -110,6 +110,12 @@ namespace DORRATRO.Tests
             Assert.Null(game.Drawn("suitcase_top"));
             Assert.NotNull(game.Drawn("rope_1"));
 
+            // Opened again, the open case shows its ropes, and a bare tap finds nothing to take.
+            game.Tap("close_button", 700);
+            game.Tap(1024, 844, 400);
+            game.Tap(1024, 700);
+            Assert.IsType<Final>(game.Top);
+            Assert.NotNull(game.Drawn("rope_2"));
             game.Drop("item_scissor", "suitcase_inside_back");
             game.Run(6000);
             Assert.Empty(game.Player.Items);

@@ -53,6 +53,8 @@ namespace DORRATRO.Tests
             game.Tap("board_knob");
             Assert.True(game.Player.Data.ContainsKey("board_win"));
             Assert.Contains("item_knob_tv", game.Player.Items);
+            game.Tap("close_button", 700);
+            Assert.NotNull(game.Drawn("main_open_board"));
         }
 
         [Fact]

@@ -130,7 +130,8 @@ namespace DORRATRO.Tests
         [Fact]
         public void GameOver_ShowsTheFinalComicThenTheMenu()
         {
-            var game = new TestGame("volatile_first_start", "game_over");
+            var game = new TestGame("volatile_first_start", "game_over", "final_open");
+            game.Player.AddItem("item_scissor", -1, -1);
             game.Play();
             Assert.IsType<BaseComics>(game.Top);
             game.Run(2000);
@@ -138,6 +139,9 @@ namespace DORRATRO.Tests
             game.Tap(1024, 768, 1100);
             Assert.IsType<MainMenu>(Assert.Single(game.Game.Windows.List));
             Assert.False(game.Player.Data.ContainsKey("game_over"));
+            Assert.False(game.Player.Data.ContainsKey("final_open"));
+            Assert.Empty(game.Player.Items);
+            Assert.True(game.Player.Data.ContainsKey("volatile_first_start"));
         }
     }
 }

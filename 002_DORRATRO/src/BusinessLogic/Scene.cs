@@ -304,6 +304,12 @@ namespace DORRATRO.BusinessLogic
 
         public override bool Update()
         {
+            // As in the menu: a resume asks for the music again, once.
+            if (m_player.Data.ContainsKey("continue_music"))
+            {
+                m_player.Data.Remove("continue_music");
+                NextMusic(null);
+            }
             if (m_intro)
             {
                 m_intro = false;
@@ -338,11 +344,14 @@ namespace DORRATRO.BusinessLogic
                 }
                 // The magnet taken in the cage leaves the room's picture too.
                 m_cageMagnet.Visible &= !m_player.Data.ContainsKey("cage_win");
-                // Final sets the key once; after the comic the room closes to the menu.
+                // The board opened by the nail puller shows at once too.
+                m_boardOpen.Visible |= m_player.Data.ContainsKey("board_open");
+                // Final sets the key once; after the comic the finished game is wiped and the room
+                // closes to the menu.
                 if (m_player.Data.ContainsKey("game_over"))
                 {
                     m_player.Data.Remove("game_over");
-                    ShowComics("comix_final_en", "comix_final_en_text_1", "comix_final_en_text_2").OnClose += Remove;
+                    ShowComics("comix_final_en", "comix_final_en_text_1", "comix_final_en_text_2").OnClose += () => { Reset(); Remove(); };
                 }
             }
             return base.Update();

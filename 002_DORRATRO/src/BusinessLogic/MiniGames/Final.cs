@@ -28,11 +28,11 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
 			// Ropes
 			m_ropeLeft = new WindowObject(this, controller.CreateSprite("rope_1", new Vector2(542, 475)));
-			m_ropeLeft.Visible = false;
+			m_ropeLeft.Visible = player.Data.ContainsKey("final_open");
 			AddChild(m_ropeLeft);
 
 			m_ropeRight = new WindowObject(this, controller.CreateSprite("rope_2", new Vector2(750, 409)));
-			m_ropeRight.Visible = false;
+			m_ropeRight.Visible = player.Data.ContainsKey("final_open");
 			AddChild(m_ropeRight);
 
 			m_scissorsCutTop = new WindowObject(this, controller.CreateSprite("scissor_top", new Vector2(341, 565)));
@@ -394,6 +394,18 @@ namespace DORRATRO.BusinessLogic.MiniGames
 				return true;
 			}
 
+			// Once the case is open only the ropes are left: the assembled scissors cut them on
+			// any release, and no hit test is done.
+			if (Player.Data.ContainsKey("final_open"))
+			{
+				if (unpress && Player.CurrentItem == "item_scissor")
+				{
+					CutRopes();
+					return true;
+				}
+				return false;
+			}
+
 			if (Player.CurrentItem == null)
 			{
 				if (unpress)
@@ -457,17 +469,6 @@ namespace DORRATRO.BusinessLogic.MiniGames
 					Player.Data["final_spray_bulb_put"] = true;
 					Player.RemoveItem("item_spray_bulb");
 					GameSound.PlaySound("set");
-					return true;
-				}
-			}
-
-			if (Player.CurrentItem == "item_scissor")
-			{
-				// The assembled scissors cut the ropes on any release once the case is open. No
-				// hit test is done.
-				if (unpress && Player.Data.ContainsKey("final_open"))
-				{
-					CutRopes();
 					return true;
 				}
 			}
