@@ -142,7 +142,7 @@ namespace AndroidHost
         /// </summary>
         public void Key(Keycode code)
         {
-            var handled = View.IsFocused && View.OnKeyDown(code, new KeyEvent(KeyEventActions.Down, code));
+            var handled = View.IsFocused && View.OnKeyDown(code, new KeyEvent());
             if (!handled && code == Keycode.Back) {
                 Activity.Finish();
             }

@@ -1,16 +1,7 @@
-// Stand-in for Android's android.view.KeyEvent.
+// Stand-in for Android's android.view.KeyEvent: handed to OnKeyDown, which reads only its key code argument.
 namespace Android.Views
 {
     public class KeyEvent
     {
-        public KeyEvent(KeyEventActions action, Keycode code)
-        {
-            Action = action;
-            KeyCode = code;
-        }
-
-        public KeyEventActions Action { get; private set; }
-
-        public Keycode KeyCode { get; private set; }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for Xamarin's OpenTK.Platform.Android.AndroidGraphicsMode (the EGL configuration asked for).
+// The host draws nothing, so the mode's values are not kept.
 using OpenTK.Graphics;
 
 namespace OpenTK.Platform.Android
@@ -7,24 +8,6 @@ namespace OpenTK.Platform.Android
     {
         public AndroidGraphicsMode(ColorFormat color, int depth, int stencil, int samples, int buffers, bool stereo)
         {
-            ColorFormat = color;
-            Depth = depth;
-            Stencil = stencil;
-            Samples = samples;
-            Buffers = buffers;
-            Stereo = stereo;
         }
-
-        public ColorFormat ColorFormat { get; private set; }
-
-        public int Depth { get; private set; }
-
-        public int Stencil { get; private set; }
-
-        public int Samples { get; private set; }
-
-        public int Buffers { get; private set; }
-
-        public bool Stereo { get; private set; }
     }
 }
