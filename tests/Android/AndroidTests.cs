@@ -35,6 +35,15 @@ namespace DORRATRO.Tests
         }
 
         [Fact]
+        public void MenuOnAScreenWiderThanItsBackdropKeepsPlayAtTheBottom()
+        {
+            // The backdrop fills the width, so its top is cut off and its bottom is the screen's.
+            using var app = new App(width: 2400, height: 1080);
+            var play = RunMobile.OpenGL.GL.Instance.Drawn.Last(d => d.Name == "play_button");
+            Assert.InRange(play.Y + play.Height, 1080 - 60, 1080);
+        }
+
+        [Fact]
         public void BackClosesThePopUpThenLeavesTheRoomForTheMenu()
         {
             using var app = PlayAgain();

@@ -19,7 +19,7 @@ namespace DORRATRO.Tests
         public readonly StringWriter Output = new StringWriter();
         readonly TextWriter m_console = Console.Out;
 
-        public App(string dataDir = null)
+        public App(string dataDir = null, int width = 2048, int height = 1536)
         {
             DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "dorratro-tests-" + Guid.NewGuid().ToString("N"));
             // A new process: no running game and no atlases registered yet.
@@ -28,7 +28,7 @@ namespace DORRATRO.Tests
             TestGame.ForgetRegistrations();
             BillingService.SetOwnedItems();
             Console.SetOut(Output);
-            Device = new Device(2048, 1536, 320, DataDir);
+            Device = new Device(width, height, 320, DataDir);
             Device.Start();
             Device.Wait(100);
         }

@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using DORRATRO.BusinessLogic.MiniGames;
+using RunMobile.OpenGL;
 using Xunit;
 
 namespace DORRATRO.Tests
@@ -91,6 +94,96 @@ namespace DORRATRO.Tests
             game.Run(3200);
             Assert.True(game.Player.Data.ContainsKey("chess_win"));
             Assert.Empty(game.Player.Items);
+        }
+
+        [Fact]
+        public void Final_WonCoinGameShowsTheTopBladeWhereItSlid()
+        {
+            var game = Room(new string[0], "chess_win", "suitcase_open", "final_cloud_moved", "final_coin_game_win");
+            game.Tap(1024, 844, 400);
+            var back = game.Drawn("suitcase_inside_back");
+            game.Tap(back.X + 1028, back.Y + 933);
+            Assert.Equal(new[] { "item_scissor_top" }, game.Player.Items);
+        }
+
+        /// <summary>Width and height in cells of the pipe game's blocks final_block1 to 3.</summary>
+        private static readonly int[,] s_blockSizes = { { 2, 2 }, { 2, 1 }, { 1, 1 } };
+
+        /// <summary>The block (type, x, y) covering cell x, y: its number, -1 for none, -2 off the grid.</summary>
+        private static int BlockAt(int[][] blocks, int x, int y)
+        {
+            if (x < 0 || y < 0 || x > 3 || y > 3)
+                return -2;
+            for (int i = 0; i < blocks.Length; i++)
+                if (x >= blocks[i][1] && x < blocks[i][1] + s_blockSizes[blocks[i][0], 0] && y >= blocks[i][2] && y < blocks[i][2] + s_blockSizes[blocks[i][0], 1])
+                    return i;
+            return -1;
+        }
+
+        private static bool CanStep(int[][] blocks, int i, int dx, int dy)
+        {
+            for (int y = 0; y < s_blockSizes[blocks[i][0], 1]; y++)
+                for (int x = 0; x < s_blockSizes[blocks[i][0], 0]; x++)
+                {
+                    int at = BlockAt(blocks, blocks[i][1] + x + dx, blocks[i][2] + y + dy);
+                    if (at != -1 && at != i)
+                        return false;
+                }
+            return true;
+        }
+
+        [Fact]
+        public void Final_BlockDraggedSidewaysThenDownOntoAFullCornerGoesBack()
+        {
+            var game = Room(new string[0], "chess_win", "suitcase_open");
+            game.Tap(1024, 844, 400);
+            var back = game.Drawn("suitcase_inside_back");
+            float left = back.X + 124, top = back.Y + 344;
+            Func<int[][]> drawn = () => GL.Instance.Drawn.Where(s => s.Name.StartsWith("final_block"))
+                .Select(s => new[] { s.Name[11] - '1', (int)Math.Round((s.X - left) / 122), (int)Math.Round((s.Y - top) / 122) }).ToArray();
+
+            // Legal one-cell steps, fewest first, until a one-cell block has a free cell beside it
+            // and one above or below it: only two cells are free, so the corner between is full.
+            var queue = new Queue<Tuple<int[][], List<int[]>>>();
+            queue.Enqueue(Tuple.Create(drawn(), new List<int[]>()));
+            var seen = new HashSet<string>();
+            int[][] blocks;
+            List<int[]> steps;
+            int[] goal = null;
+            do
+            {
+                (blocks, steps) = queue.Dequeue();
+                for (int i = 0; i < blocks.Length && goal == null; i++)
+                    foreach (var sx in new[] { -1, 1 })
+                        foreach (var sy in new[] { -1, 1 })
+                            if (goal == null && blocks[i][0] == 2 && CanStep(blocks, i, sx, 0) && CanStep(blocks, i, 0, sy))
+                                goal = new[] { i, sx, sy };
+                for (int i = 0; i < blocks.Length; i++)
+                    foreach (var d in new[] { new[] { 1, 0 }, new[] { -1, 0 }, new[] { 0, 1 }, new[] { 0, -1 } })
+                        if (CanStep(blocks, i, d[0], d[1]))
+                        {
+                            var next = blocks.Select(b => (int[])b.Clone()).ToArray();
+                            next[i][1] += d[0];
+                            next[i][2] += d[1];
+                            if (seen.Add(string.Join(" ", next.Select(b => string.Join(",", b)).OrderBy(b => b))))
+                                queue.Enqueue(Tuple.Create(next, steps.Concat(new[] { new[] { i, d[0], d[1] } }).ToList()));
+                        }
+            }
+            while (goal == null);
+
+            foreach (var step in steps)
+            {
+                var b = drawn()[step[0]];
+                float x = left + 122 * b[1] + 61 * s_blockSizes[b[0], 0], y = top + 122 * b[2] + 61 * s_blockSizes[b[0], 1];
+                game.Drag(x, y, x + 130 * step[1], y + 130 * step[2]);
+            }
+            var before = drawn();
+            Assert.Equal(blocks.Select(b => string.Join(",", b)), before.Select(b => string.Join(",", b)));
+
+            // Over half a cell sideways, then over half a cell down: the corner cell is rounded to.
+            float cx = left + 122 * before[goal[0]][1] + 61, cy = top + 122 * before[goal[0]][2] + 61;
+            game.Drag(cx, cy, cx + 70 * goal[1], cy, cx + 70 * goal[1], cy + 80 * goal[2]);
+            Assert.Equal(before.Select(b => string.Join(",", b)), drawn().Select(b => string.Join(",", b)));
         }
 
         [Fact]

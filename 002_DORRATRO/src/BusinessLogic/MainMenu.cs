@@ -169,10 +169,10 @@ namespace DORRATRO.BusinessLogic
 			float xMin = Controller.ScreenWidth / Scale;
 			float xMinPos = Sprite.Size.X / 2 - xMin / 2;
 			float xMaxPos = Sprite.Size.X / 2 + xMin / 2;
-			// Bottom edge of the visible area in window units (centre plus half the visible
-			// height), raised by 45 units scaled to screen width. The play button and its shadow
+			// Bottom edge of the visible area in window units (the window's bottom sits on the
+			// screen's), raised by 45 units scaled to screen width. The play button and its shadow
 			// pivot at their bottom centre on this line.
-			float yPos = (int)(Sprite.Size.Y / 2 + Controller.ScreenHeight / (2.0f * Scale) - 45f * (Controller.ScreenWidth / 2048f) / Scale);
+			float yPos = (int)(Sprite.Size.Y - 45f * (Controller.ScreenWidth / 2048f) / Scale);
 
 			WindowObject playShadow = new WindowObject(this, controller.CreateSprite("play_button_shadow", new Vector2(Sprite.Size.X / 2, yPos)));
 			playShadow.Sprite.Scale = 2f * buttonScale / Scale;
@@ -210,7 +210,7 @@ namespace DORRATRO.BusinessLogic
 			else if (m_player.Data.ContainsKey("system_exit") && (bool) m_player.Data["system_exit"])
 			{
 				ButtonObject m_restoreButton = new ButtonObject(this, controller.CreateSprite("exit_button" + suff, AlignPosition(xMaxPos - xMin / 5, yPos - 50f * relScale)));
-				m_restoreButton.Visible = m_player.Data.ContainsKey("volatile_first_start");
+				m_restoreButton.Visible = m_player.Data.ContainsKey("volatile_first_start") && (bool) m_player.Data["volatile_first_start"];
 				m_restoreButton.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
 				m_restoreButton.Scale = buttonScale / Scale;
 				m_restoreButton.OnPress += new Action<ButtonObject>(HandleExitPress);

@@ -46,6 +46,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 			if (unpress && m_magnet.Sprite.HitTest(x, y) && Player.CurrentItem == null)
 			{
 				CompleteGame(x, y);
+				return true;
 			}
 			return false;
 		}

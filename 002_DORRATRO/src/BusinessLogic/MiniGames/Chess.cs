@@ -81,7 +81,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
         protected override bool IsResetButtonVisible()
         {
-            return true;
+            return !Player.Data.ContainsKey("chess_win");
         }
 
         protected override void OnLevelReset()

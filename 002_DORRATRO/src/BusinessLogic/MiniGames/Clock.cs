@@ -185,6 +185,10 @@ namespace DORRATRO.BusinessLogic.MiniGames
                     // crossing the 0/60 seam gives a small step instead of a jump of nearly 60.
                     // UpdateArrows then normalises the value.
                     var value = (int)( 60 * (angle - Math.PI/2)/(2 * Math.PI) );
+                    // The raw value runs from -44 to 15; as 0 to 59, like m_minutes, one wrap
+                    // is enough.
+                    if (value < 0)
+                        value += 60;
                     var diff = value - m_minutes;
                     if (diff > 30)
                         diff -= 60;

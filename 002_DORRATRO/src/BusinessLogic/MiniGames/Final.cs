@@ -73,7 +73,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 				AddChild(m_gameLockTopCap);
 
 				// Top scissors
-				m_scissorsItemTop = new WindowObject(this, controller.CreateSprite("scissor_top", new Vector2(1028, 840)));
+				m_scissorsItemTop = new WindowObject(this, controller.CreateSprite("scissor_top", new Vector2(1028, !player.Data.ContainsKey("final_coin_game_win") ? 840 : 933)));
 				m_scissorsItemTop.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
 				m_scissorsItemTop.Rotation = 5;
 				// The top blade appears only after the coin game is won and until it is taken.
@@ -483,9 +483,13 @@ namespace DORRATRO.BusinessLogic.MiniGames
 					{
 						if (m_pipeGameDrag != null)
 						{
+							// The snapped cell is taken only as a legal one-cell move; any other
+							// drop puts the figure back on its own cell.
 							int cell = GetPipeCell(m_pipeGameDrag);
-							MoveFigure(m_pipeGameDrag, cell, false);
+							bool legal = CanMove(m_pipeGameDrag, cell % s_pipeGameSize - m_pipeGameDrag.Index % s_pipeGameSize, cell / s_pipeGameSize - m_pipeGameDrag.Index / s_pipeGameSize);
+							MoveFigure(m_pipeGameDrag, legal ? cell : m_pipeGameDrag.Index, false);
 							m_pipeGameDrag = null;
+							CheckPipeGame();
 							// Move sounds are limited to one every 500 ms, so a fast drag does not
 							// stack repeats.
 							if (m_nextSound < GameTime.Now)

@@ -295,9 +295,9 @@ namespace DORRATRO.BusinessLogic.MiniGames
                     m_magnets[cell].Index = m_drag.Index;
                     m_magnets[m_drag.Index] = m_magnets[cell];
                     m_magnets[cell] = m_drag;
-                    m_drag.Index = cell;
                     AddChild(m_magnets[cell]);
                     AddChild(m_magnets[m_drag.Index]);
+                    m_drag.Index = cell;
                     GameSound.PlaySound("set_magnet");
                     CheckCompleted();
                 }

@@ -253,7 +253,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
         protected override bool IsResetButtonVisible()
         {
-            return true;
+            return !Player.Data.ContainsKey("hanoi_open");
         }
 
         protected override void OnLevelReset()

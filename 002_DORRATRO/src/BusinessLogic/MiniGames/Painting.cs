@@ -157,7 +157,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
         protected override bool IsResetButtonVisible()
         {
-            return true;
+            return !Player.Data.ContainsKey("painting_open");
         }
 
         /// <summary>

@@ -177,7 +177,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
         protected override bool IsResetButtonVisible()
         {
-            return true;
+            return !Player.Data.ContainsKey("radio_open");
         }
 
         protected override void OnLevelReset()

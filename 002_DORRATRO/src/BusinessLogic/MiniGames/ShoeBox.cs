@@ -208,7 +208,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
         /// </summary>
         protected override bool IsResetButtonVisible()
         {
-            return true;
+            return !Player.Data.ContainsKey("shoe_box_open");
         }
 
         /// <summary>

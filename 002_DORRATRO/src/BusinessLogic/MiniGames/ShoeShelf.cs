@@ -177,7 +177,7 @@ namespace DORRATRO.BusinessLogic.MiniGames {
 		}
 
 		protected override bool IsResetButtonVisible() {
-			return true;
+			return !Player.Data.ContainsKey("shoe_shelf_open");
 		}
 
 		protected override void OnLevelReset() {

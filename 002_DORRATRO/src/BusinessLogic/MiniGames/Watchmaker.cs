@@ -324,19 +324,19 @@ namespace DORRATRO.BusinessLogic.MiniGames
 					int dest = GetCell(m_drag.Position.X + s_cellWidth / 2, m_drag.Position.Y + s_cellHeight / 2);
 					if (unpress && m_drag != null)
 					{
-						// -2 drops the piece where it is and saves its place. -1 sends it back to
-						// where the drag started. A valid cell snaps the piece only if it is the
-						// piece's own slot.
+						// -2 drops the piece where it is and saves its place. -1, or a slot that is
+						// not the piece's own, sends it back to where the drag started. Its own
+						// slot snaps the piece.
 						if (dest == -2)
 						{
 							SaveGame();
 						}
-						else if (dest == -1)
+						else if (dest != m_drag.SourceX + (m_drag.SourceY * s_gameWidth))
 						{
 							m_drag.MoveTo(m_dragOrigin, s_returnSpeed, null);
 							GameSound.PlaySound("error");
 						}
-						else if (dest == m_drag.SourceX + (m_drag.SourceY * s_gameWidth))
+						else
 						{
 							m_drag.MoveTo(s_positions[dest], s_putSpeed, null);
 							m_drag.Put = true;
