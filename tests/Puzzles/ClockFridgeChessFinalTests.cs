@@ -178,12 +178,12 @@ namespace DORRATRO.Tests
                 game.Drag(x, y, x + 130 * step[1], y + 130 * step[2]);
             }
             var before = drawn();
-            Assert.Equal(blocks.Select(b => string.Join(",", b)), before.Select(b => string.Join(",", b)));
+            Assert.Equal(blocks, before);
 
             // Over half a cell sideways, then over half a cell down: the corner cell is rounded to.
             float cx = left + 122 * before[goal[0]][1] + 61, cy = top + 122 * before[goal[0]][2] + 61;
             game.Drag(cx, cy, cx + 70 * goal[1], cy, cx + 70 * goal[1], cy + 80 * goal[2]);
-            Assert.Equal(before.Select(b => string.Join(",", b)), drawn().Select(b => string.Join(",", b)));
+            Assert.Equal(before, drawn());
         }
 
         [Fact]
