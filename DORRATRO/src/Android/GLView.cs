@@ -97,8 +97,8 @@ namespace DORRATRO.Android
             // Every public static int field of Resource.Raw is loaded as a sound under its field
             // name. For example, Raw.blow is loaded with its id and the name "blow", so a new raw
             // resource needs no code here.
-            Type sound = typeof(Resource.Raw);
-            var fields = sound.GetFields(BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+            Type rawType = typeof(Resource.Raw);
+            var fields = rawType.GetFields(BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
             foreach (var field in fields) {
                 if (field.FieldType == typeof(int)) {
                     var id = (int)field.GetValue(null);
@@ -119,10 +119,10 @@ namespace DORRATRO.Android
                 // The screen diagonal in inches, rounded to one decimal. For example, 1280 px /
                 // 320 dpi = 4 in and 720 px / 320 dpi = 2.25 in, so sqrt(16 + 5.0625) = 4.589,
                 // which rounds to 4.6.
-                var x = System.Math.Pow((Resources.DisplayMetrics.WidthPixels / Resources.DisplayMetrics.Xdpi), 2);
-                var y = System.Math.Pow((Resources.DisplayMetrics.HeightPixels / Resources.DisplayMetrics.Ydpi), 2);
-                var size = System.Math.Sqrt(x + y);
-                size = (double)System.Math.Round(size*10) / 10;
+                var x = Math.Pow((Resources.DisplayMetrics.WidthPixels / Resources.DisplayMetrics.Xdpi), 2);
+                var y = Math.Pow((Resources.DisplayMetrics.HeightPixels / Resources.DisplayMetrics.Ydpi), 2);
+                var size = Math.Sqrt(x + y);
+                size = Math.Round(size*10) / 10;
 
                 // Keys starting with system_ are recomputed on every launch, and Save never writes
                 // them.
@@ -341,8 +341,8 @@ namespace DORRATRO.Android
 
                 return;
             }
-            catch (Exception resex) {
-                Console.Error.WriteLine("Exception creating frame buffer: " + resex);
+            catch (Exception ex) {
+                Console.Error.WriteLine("Exception creating frame buffer: " + ex);
             }
             // Reached only when both configurations threw.
             throw new Exception("Can't load egl, aborting");
@@ -352,8 +352,7 @@ namespace DORRATRO.Android
         {
             // Only the first pointer is reported. The flags mark a press (Down) and a release (Up
             // or Cancel).
-            if (m_game.OnTouch((int)e.GetX(), (int)e.GetY(), e.Action == MotionEventActions.Down, e.Action == MotionEventActions.Cancel || e.Action == MotionEventActions.Up, 0)) {
-            }
+            m_game.OnTouch((int)e.GetX(), (int)e.GetY(), e.Action == MotionEventActions.Down, e.Action == MotionEventActions.Cancel || e.Action == MotionEventActions.Up, 0);
 
             return true;
         }
@@ -400,7 +399,7 @@ namespace DORRATRO.Android
         {
             Console.WriteLine("Loading player data");
 
-            ISharedPreferences pref = Context.GetSharedPreferences(Context.PackageName + "_preferences", 0);
+            ISharedPreferences pref = Context.GetSharedPreferences(Context.PackageName + "_preferences", FileCreationMode.Private);
             var all = pref.All;
             Console.WriteLine("Got {0} items", all.Count);
             foreach (var entry in all) {
@@ -413,8 +412,8 @@ namespace DORRATRO.Android
                 // "items" is stored as "a;b;". The trailing separator is dropped by
                 // RemoveEmptyEntries.
                 var items = all["items"].ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (var o in items) {
-                    player.AddItem(o, -1, -1);
+                foreach (var item in items) {
+                    player.AddItem(item, -1, -1);
                 }
             }
             
@@ -458,7 +457,7 @@ namespace DORRATRO.Android
             }
             m_game.Player.Data["items"] = items.ToString();
 
-            ISharedPreferences pref = Context.GetSharedPreferences(Context.PackageName + "_preferences", 0);
+            ISharedPreferences pref = Context.GetSharedPreferences(Context.PackageName + "_preferences", FileCreationMode.Private);
             ISharedPreferencesEditor editor = pref.Edit();
             foreach (var entry in m_game.Player.Data) {
                 if (entry.Key.StartsWith("system_")) {
@@ -503,7 +502,7 @@ namespace DORRATRO.Android
 
         public void DoResume()
         {
-            ISharedPreferences pref = Context.GetSharedPreferences(Context.PackageName + "_preferences", 0);
+            ISharedPreferences pref = Context.GetSharedPreferences(Context.PackageName + "_preferences", FileCreationMode.Private);
             // These settings are read from the preferences, not from Data, so a toggle takes
             // effect here only after Save has run.
             bool soundEnabled = pref.GetBoolean("volatile_sound", true);
