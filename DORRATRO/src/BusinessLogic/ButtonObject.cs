@@ -32,19 +32,17 @@ namespace DORRATRO.BusinessLogic {
 		public override bool Touch(float x, float y, bool press, bool unpress, int pointer) {
 			// A hit while disabled returns false, so the touch goes on to what lies beneath.
 			if (m_enabled && Sprite.HitTest(x, y)) {
-				if (m_enabled) {
-					// A release during the animation is swallowed, so a quick double tap cannot
-					// fire twice.
-					if (unpress && !m_scaling) {
-						m_scaling = true;
-						// Keep the scale from before the press so ButtonPressed restores it
-						// exactly.
-						m_actualScale = Scale;
+				// A release during the animation is swallowed, so a quick double tap cannot
+				// fire twice.
+				if (unpress && !m_scaling) {
+					m_scaling = true;
+					// Keep the scale from before the press so ButtonPressed restores it
+					// exactly.
+					m_actualScale = Scale;
 
-						ScaleTo(m_actualScale * 0.95f, 100, ButtonPressed);
-						GameSound.PlaySound(m_clickSound);
-						return true;
-					}
+					ScaleTo(m_actualScale * 0.95f, 100, ButtonPressed);
+					GameSound.PlaySound(m_clickSound);
+					return true;
 				}
 
 				return true;

@@ -35,7 +35,7 @@ namespace DORRATRO.BusinessLogic
 
         public abstract void RegisterSpriteAnimation(string id, int animationId, string resourceId, string binResourceId, int frames, float speed = 0, float pivotX = 0, float pivotY = 0);
 
-        public abstract void RegisterSpriteAtlas(string resourceId, int flags = 0);
+        public abstract void RegisterSpriteAtlas(string binResourceId, int detail = 0);
 
         public abstract void LoadSpriteData(string id);
 
@@ -182,7 +182,7 @@ namespace DORRATRO.BusinessLogic
             result |= m_inventory.Update();
             result |= m_topPanel.Update();
             // Update reports whether any part changed, but OnDraw ignores it and always draws.
-            return result ? true : false;
+            return result;
         }
 
         public virtual bool OnDraw(object canvas)
@@ -218,8 +218,7 @@ namespace DORRATRO.BusinessLogic
 
                 // A touch on a window's own area stops the search even when the window ignores it,
                 // so lower windows never see it.
-                bool hit = Windows[i].Sprite.HitTest(x, y);
-                if (hit)
+                if (Windows[i].Sprite.HitTest(x, y))
                 {
                     break;
                 }

@@ -20,12 +20,12 @@ namespace DORRATRO.BusinessLogic
 			private readonly int m_rotateShift;
 			public DecorationObject(IWindowController controller, Vector2 position, string spriteName, int step, int split, string figureSprite, float scale, int rotateShift, int color) : base(controller, new DummyObject.DummySprite(position, new Vector2(step, step * split)), WindowFlags.Default)
 			{
-				this.m_rotateShift = rotateShift;
+				m_rotateShift = rotateShift;
 				Vector2 pos = new Vector2(0, 0);
 				Scale = scale;
 				for (int i = 0; i < split; ++i)
 				{
-					WindowObject child = new WindowObject(this, ((GameController)controller).CreateSprite(spriteName, new Vector2(0, 0)));
+					WindowObject child = new WindowObject(this, controller.CreateSprite(spriteName, new Vector2(0, 0)));
 					child.Sprite.PivotShift = new Vector2(0.5f, -pos.Y / step);
 					child.Sprite.ColorTint(color);
 					AddChild(child);
@@ -33,7 +33,7 @@ namespace DORRATRO.BusinessLogic
 					// them. With step 128, segments start at y 0, 127, 254, and so on.
 					pos.Y += step - 1;
 				}
-				m_figure = new WindowObject(this, ((GameController)controller).CreateSprite(figureSprite, new Vector2(0, 0)));
+				m_figure = new WindowObject(this, controller.CreateSprite(figureSprite, new Vector2(0, 0)));
 				// pos.Y now equals the bottom of the last segment, so the figure hangs directly
 				// under the rope.
 				m_figure.Sprite.PivotShift = new Vector2(0.5f, -pos.Y / step);
@@ -42,7 +42,7 @@ namespace DORRATRO.BusinessLogic
 			}
 			public int RotateShift
 			{
-				get { return this.m_rotateShift; }
+				get { return m_rotateShift; }
 			}
 		}
 		
@@ -64,14 +64,12 @@ namespace DORRATRO.BusinessLogic
 		private DecorationObject[] m_decorations;
 		
 		
-		private ButtonObject m_resetbutton;
+		private ButtonObject m_resetButton;
 		private ButtonObject m_soundEnabledButton;
 		private ButtonObject m_soundDisabledButton;
 
 		public MainMenu(GameController controller, PlayerBase player) : base(controller, new DummyObject.DummySprite(new Vector2(0, 0), new Vector2(2730, 1536)), WindowFlags.RotationYDependent)
 		{
-			bool sound = true;
-
 			if (!s_registered)
 			{
 				controller.RegisterSpriteAtlas("main_menu", 0);
@@ -166,9 +164,9 @@ namespace DORRATRO.BusinessLogic
 
 			// Visible width in window units. xMinPos and xMaxPos are the left and right screen
 			// edges in window coordinates, and the side buttons are placed relative to them.
-			float xMin = Controller.ScreenWidth / Scale;
-			float xMinPos = Sprite.Size.X / 2 - xMin / 2;
-			float xMaxPos = Sprite.Size.X / 2 + xMin / 2;
+			float visibleWidth = Controller.ScreenWidth / Scale;
+			float xMinPos = Sprite.Size.X / 2 - visibleWidth / 2;
+			float xMaxPos = Sprite.Size.X / 2 + visibleWidth / 2;
 			// Bottom edge of the visible area in window units (the window's bottom sits on the
 			// screen's), raised by 45 units scaled to screen width. The play button and its shadow
 			// pivot at their bottom centre on this line.
@@ -183,62 +181,62 @@ namespace DORRATRO.BusinessLogic
 			// The division by Scale cancels the parent scale, so buttons keep the same on-screen
 			// size on every device.
 			m_playButton.Scale = buttonScale / Scale;
-			m_playButton.OnPress += new Action<ButtonObject>(HandlePlayPress);
+			m_playButton.OnPress += HandlePlayPress;
 			AddChild(m_playButton);
 			
 			buttonScale = Controller.ButtonScale;
 
 			if (m_player.Data.ContainsKey("volatile_first_start") && (bool) m_player.Data["volatile_first_start"])
 			{
-				m_resetbutton = new ButtonObject(this, controller.CreateSprite("reset_button" + suff, AlignPosition(xMinPos + xMin / 5, yPos - 50f * relScale)));
-				m_resetbutton.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
-				m_resetbutton.Scale = buttonScale / Scale;
-				m_resetbutton.ClickSound = "reset";
-				m_resetbutton.OnPress += new Action<ButtonObject>(HandleResetPress);
-				AddChild(m_resetbutton);
+				m_resetButton = new ButtonObject(this, controller.CreateSprite("reset_button" + suff, AlignPosition(xMinPos + visibleWidth / 5, yPos - 50f * relScale)));
+				m_resetButton.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
+				m_resetButton.Scale = buttonScale / Scale;
+				m_resetButton.ClickSound = "reset";
+				m_resetButton.OnPress += HandleResetPress;
+				AddChild(m_resetButton);
 			}
 			
 			if (m_player.Data.ContainsKey("system_restore") && (bool) m_player.Data["system_restore"])
 			{
-				ButtonObject m_restoreButton = new ButtonObject(this, controller.CreateSprite("restore_button" + suff, AlignPosition(xMaxPos - xMin / 5, yPos - 50f * relScale)));
-				m_restoreButton.Visible = m_player.Data.ContainsKey("volatile_first_start") && (bool) m_player.Data["volatile_first_start"];
-				m_restoreButton.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
-				m_restoreButton.Scale = buttonScale / Scale;
-				m_restoreButton.OnPress += new Action<ButtonObject>(HandleRestorePress);
-				AddChild(m_restoreButton);
+				ButtonObject restoreButton = new ButtonObject(this, controller.CreateSprite("restore_button" + suff, AlignPosition(xMaxPos - visibleWidth / 5, yPos - 50f * relScale)));
+				restoreButton.Visible = m_player.Data.ContainsKey("volatile_first_start") && (bool) m_player.Data["volatile_first_start"];
+				restoreButton.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
+				restoreButton.Scale = buttonScale / Scale;
+				restoreButton.OnPress += HandleRestorePress;
+				AddChild(restoreButton);
 			}
 			else if (m_player.Data.ContainsKey("system_exit") && (bool) m_player.Data["system_exit"])
 			{
-				ButtonObject m_restoreButton = new ButtonObject(this, controller.CreateSprite("exit_button" + suff, AlignPosition(xMaxPos - xMin / 5, yPos - 50f * relScale)));
-				m_restoreButton.Visible = m_player.Data.ContainsKey("volatile_first_start") && (bool) m_player.Data["volatile_first_start"];
-				m_restoreButton.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
-				m_restoreButton.Scale = buttonScale / Scale;
-				m_restoreButton.OnPress += new Action<ButtonObject>(HandleExitPress);
-				AddChild(m_restoreButton);
+				ButtonObject exitButton = new ButtonObject(this, controller.CreateSprite("exit_button" + suff, AlignPosition(xMaxPos - visibleWidth / 5, yPos - 50f * relScale)));
+				exitButton.Visible = m_player.Data.ContainsKey("volatile_first_start") && (bool) m_player.Data["volatile_first_start"];
+				exitButton.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
+				exitButton.Scale = buttonScale / Scale;
+				exitButton.OnPress += HandleExitPress;
+				AddChild(exitButton);
 			}
 			
 			m_soundEnabledButton = new ButtonObject(this, controller.CreateSprite("sound_button_enabled" + suff, AlignPosition(xMaxPos - 52f * relScale, yPos - 52f * relScale)));
 			// When no saved setting exists, sound is shown as enabled. The disabled button is
 			// always the opposite of this one.
-			m_soundEnabledButton.Visible = (!m_player.Data.ContainsKey("volatile_sound") || ((bool) m_player.Data["volatile_sound"] == sound));
+			m_soundEnabledButton.Visible = (!m_player.Data.ContainsKey("volatile_sound") || (bool) m_player.Data["volatile_sound"]);
 			m_soundEnabledButton.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
 			m_soundEnabledButton.Scale = buttonScale / Scale;
-			m_soundEnabledButton.OnPress += new Action<ButtonObject>(HandleSoundPress);
+			m_soundEnabledButton.OnPress += HandleSoundPress;
 			AddChild(m_soundEnabledButton);
 			
 			m_soundDisabledButton = new ButtonObject(this, controller.CreateSprite("sound_button_disabled" + suff, AlignPosition(xMaxPos - 52f * relScale, yPos - 52f * relScale)));
 			m_soundDisabledButton.Visible = !m_soundEnabledButton.Visible;
 			m_soundDisabledButton.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
 			m_soundDisabledButton.Scale = buttonScale / Scale;
-			m_soundDisabledButton.OnPress += new Action<ButtonObject>(HandleSoundPress);
+			m_soundDisabledButton.OnPress += HandleSoundPress;
 			AddChild(m_soundDisabledButton);
 			
 
-			ButtonObject fbB = new ButtonObject(this, controller.CreateSprite("facebook_button" + suff, AlignPosition(xMinPos + 52f * relScale, yPos - 52f * relScale)));
-			fbB.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
-			fbB.Scale = buttonScale / Scale;
-			fbB.OnPress += new Action<ButtonObject>(HandleFacebookPress);
-			AddChild(fbB);
+			ButtonObject facebookButton = new ButtonObject(this, controller.CreateSprite("facebook_button" + suff, AlignPosition(xMinPos + 52f * relScale, yPos - 52f * relScale)));
+			facebookButton.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
+			facebookButton.Scale = buttonScale / Scale;
+			facebookButton.OnPress += HandleFacebookPress;
+			AddChild(facebookButton);
 			
 			
 			// The first eye movement happens one second after the menu opens.
@@ -252,10 +250,10 @@ namespace DORRATRO.BusinessLogic
 			// Snaps to whole screen pixels before returning to window units, so buttons don't land
 			// on fractional pixels. For example, with Scale 0.5, x = 101 gives 50.5, which becomes
 			// 50, which maps back to 100.
-			float bckX = (int)(x * Scale);
-			float bckY = (int)(y * Scale);
+			float pixelX = (int)(x * Scale);
+			float pixelY = (int)(y * Scale);
 
-			return new Vector2(bckX / Scale, bckY / Scale);
+			return new Vector2(pixelX / Scale, pixelY / Scale);
 		}
 		
 		/// <summary>
@@ -265,18 +263,18 @@ namespace DORRATRO.BusinessLogic
 		/// </summary>
 		public void NextMusic(string last)
 		{
-			foreach (Window wd in (Controller as GameController).Windows.List)
+			foreach (Window window in Controller.Windows.List)
 			{
-				if (wd == this)
+				if (window == this)
 					break;
-				if (wd is Scene)
+				if (window is Scene)
 				{
-					((Scene) wd).NextMusic(last);
+					((Scene) window).NextMusic(last);
 					return;
 				}
-				else if (wd is MainMenu)
+				else if (window is MainMenu)
 				{
-					((MainMenu) wd).NextMusic(last);
+					((MainMenu) window).NextMusic(last);
 					return;
 				}
 			}
@@ -284,16 +282,16 @@ namespace DORRATRO.BusinessLogic
 		}
 		private void HandleResetPress(ButtonObject t)
 		{
-			(Controller as GameController).AddAction(new SimpleAction(() =>
+			Controller.AddAction(new SimpleAction(() =>
 			{
-				var gDialog = new DORRATRO.BusinessLogic.MiniGames.GameDialog(Controller as GameController, m_player, "reset", "continue_button");
-				gDialog.OnClick += (c, e) =>
+				var dialog = new MiniGames.GameDialog(Controller as GameController, m_player, "reset", "continue_button");
+				dialog.OnClick += (c, e) =>
 				{
 					// Progress is cleared only when the dialog's button is clicked. Closing the
 					// dialog any other way keeps it.
 					m_player.Clear();
 				};
-				base.Controller.Windows.Add(gDialog);
+				Controller.Windows.Add(dialog);
 			}, 1));
 		}
 		
@@ -325,14 +323,14 @@ namespace DORRATRO.BusinessLogic
 		
 		private void HandleRestorePress(ButtonObject t)
 		{
-			(Controller as GameController).AddAction(new SimpleAction(() =>
+			Controller.AddAction(new SimpleAction(() =>
 			{
-				var gDialog = new DORRATRO.BusinessLogic.MiniGames.GameDialog(Controller as GameController, m_player, "restore", "continue_button");
-				gDialog.OnClick += (c, e) =>
+				var dialog = new MiniGames.GameDialog(Controller as GameController, m_player, "restore", "continue_button");
+				dialog.OnClick += (c, e) =>
 				{
 					(Controller as GameController).MakePurchase("restore", null);
 				};
-				base.Controller.Windows.Add(gDialog);
+				Controller.Windows.Add(dialog);
 			}, 1));
 		}
 		
@@ -349,7 +347,7 @@ namespace DORRATRO.BusinessLogic
 			// comic. The next menu shows its reset and restore buttons.
 			m_player.Data["volatile_first_start"] = true;
 			FadeOut(this);
-			(Controller as GameController).AddAction(new SimpleAction(Remove, FadeDuration));
+			Controller.AddAction(new SimpleAction(Remove, FadeDuration));
 		}
 
 		/// <summary>
@@ -369,8 +367,8 @@ namespace DORRATRO.BusinessLogic
 
 		private void ShowScene(Window caller)
 		{
-			(Controller as GameController).Windows.Add(Scene.LoadScene(Controller as GameController, "main.xml", m_player));
-			(Controller as GameController).Windows.Add(caller);
+			Controller.Windows.Add(Scene.LoadScene(Controller as GameController, "main.xml", m_player));
+			Controller.Windows.Add(caller);
 			(Controller as GameController).ShowUI(FadeDuration);
 		}
 		public override bool Update()
@@ -429,7 +427,7 @@ namespace DORRATRO.BusinessLogic
 			// Total wait is the move's own delay plus a random 1 to 2 s. For example, MoveEyesTop
 			// returns 1500, giving 2.5 to 3.5 s.
 			nextDelay += MathHelper.GetRandomInt(1000, 2000);
-			this.m_nextEyeMovement = GameTime.Now + nextDelay;
+			m_nextEyeMovement = GameTime.Now + nextDelay;
 
 		}
 

@@ -222,8 +222,7 @@ namespace DORRATRO.BusinessLogic
                 controller.RegisterSpriteAnimation("fridge_flame", 0, "fridge_add", "fridge_flame", 10, 18f);
             }
 
-            var scene = new Scene(controller, player, controller.CreateSprite("background", new Vector2(0f, 0f)));
-            return scene;
+            return new Scene(controller, player, controller.CreateSprite("background", new Vector2(0f, 0f)));
         }
 
         public PlayerBase Player
@@ -231,7 +230,7 @@ namespace DORRATRO.BusinessLogic
             get { return m_player; }
         }
 
-        private delegate BaseMiniGame ConstructMiniGameDelegate(GameController gcontroller, PlayerBase player, Vector2 point);
+        private delegate BaseMiniGame ConstructMiniGameDelegate(GameController controller, PlayerBase player, Vector2 point);
 
         private DummyObject AddMiniGame(Vector2 point, Vector2 size, ConstructMiniGameDelegate constructor)
         {
@@ -263,9 +262,7 @@ namespace DORRATRO.BusinessLogic
             // Child hotspots added by AddMiniGame get the touch first. A puzzle rectangle that
             // overlaps the painting, medallion or truck therefore wins over these sprite hit
             // tests.
-            bool handled = base.Touch(x, y, press, unpress, pointer);
-
-            if (handled)
+            if (base.Touch(x, y, press, unpress, pointer))
             {
                 return true;
             }
@@ -357,11 +354,11 @@ namespace DORRATRO.BusinessLogic
             return base.Update();
         }
 
-        private BaseComics ShowComics(string preffix, params string[] textSprites)
+        private BaseComics ShowComics(string prefix, params string[] textSprites)
         {
             var ctr = (GameController)Controller;
             ctr.HideUI(300);
-            var comics = new BaseComics(ctr, m_player, preffix, new Vector2(541, 1236), textSprites);
+            var comics = new BaseComics(ctr, m_player, prefix, new Vector2(541, 1236), textSprites);
             Controller.Windows.Add(comics);
             return comics;
         }

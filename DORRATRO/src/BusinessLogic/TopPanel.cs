@@ -22,7 +22,7 @@ namespace DORRATRO.BusinessLogic
             // by exactly this amount.
             Controller.TopPadding = (int)(PanelSize * Controller.ScreenScale);
 
-            Position = new Vector2(0, (float)-Controller.TopPadding);
+            Position = new Vector2(0, -Controller.TopPadding);
 
             float buttonScale = Controller.ButtonScale;
 
