@@ -21,19 +21,19 @@ namespace DORRATRO.BusinessLogic.MiniGames
             float m_impulse;
 
             public FishObject(IWindowController controller, Vector2 position, string spriteName, int split, int step, int colorTint, float impulse)
-                : base(controller, ((GameController)controller).CreateSprite(spriteName, position))
+                : base(controller, controller.CreateSprite(spriteName, position))
             {
                 m_impulse = impulse;
                 Vector2 p = new Vector2(0, 0);
                 Sprite.ColorTint(colorTint);
                 for (int i = 0; i < split; i++)
                 {
-                    WindowObject obj = new WindowObject(this, ((GameController)controller).CreateSprite(spriteName, p));
-                    obj.Visible = false;
-                    obj.Sprite.ColorTint(colorTint);
-                    obj.Sprite.SetIdleAnimation(1);
-                    obj.Sprite.Frame = i;
-                    AddChild(obj);
+                    WindowObject slice = new WindowObject(this, controller.CreateSprite(spriteName, p));
+                    slice.Visible = false;
+                    slice.Sprite.ColorTint(colorTint);
+                    slice.Sprite.SetIdleAnimation(1);
+                    slice.Sprite.Frame = i;
+                    AddChild(slice);
                     p.X += step;
                 }
             }
@@ -46,7 +46,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             public override bool Update()
             {
                 bool ret = base.Update();
-                bool isVisible = false;
+                bool crossingEdge = false;
                 foreach (var o in Children)
                 {
                     // A slice shows only while its absolute X is inside the glass (31..1899),
@@ -57,13 +57,13 @@ namespace DORRATRO.BusinessLogic.MiniGames
                     {
                         // Any slice outside the glass means the fish is crossing an edge, so the
                         // whole sprite must give way to the clipped slices.
-                        isVisible = true;
+                        crossingEdge = true;
                     }
                 }
 
                 // Fully inside the glass: show the single sprite and hide every slice so nothing
                 // is drawn twice.
-                Visible = !isVisible;
+                Visible = !crossingEdge;
                 if (Visible)
                 {
                     foreach (var o in Children)
@@ -84,7 +84,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             readonly WindowObject m_magnet;
 
             public RopeObject(IWindowController controller, Vector2 position, string spriteName, int step, int maxLength, WindowObject magnet)
-                : base(controller, ((GameController)controller).CreateSprite(spriteName, position))
+                : base(controller, controller.CreateSprite(spriteName, position))
             {
                 m_magnet = magnet;
                 Vector2 p = new Vector2(0, step);
@@ -96,9 +96,9 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 count--;
                 for (int i = 0; i < count; i++)
                 {
-                    WindowObject obj = new WindowObject(this, ((GameController)controller).CreateSprite(spriteName, p));
-                    obj.Visible = false;
-                    AddChild(obj);
+                    WindowObject segment = new WindowObject(this, controller.CreateSprite(spriteName, p));
+                    segment.Visible = false;
+                    AddChild(segment);
                     p.Y += step;
                 }
             }
@@ -191,8 +191,8 @@ namespace DORRATRO.BusinessLogic.MiniGames
         /// <summary>
         /// Durations for the full down and up magnet trips, passed to Move as times, not speeds.
         /// </summary>
-        static readonly int s_magnetDownSpeed = 3000;
-        static readonly int s_magnetUpSpeed = 4000;
+        static readonly int s_magnetDownDuration = 3000;
+        static readonly int s_magnetUpDuration = 4000;
         /// <summary>
         /// Distance per time unit while the knocked-off gear drops; drop time = distance / 0.5.
         /// </summary>
@@ -342,7 +342,6 @@ namespace DORRATRO.BusinessLogic.MiniGames
                     // layer, so fish don't overlap.
                     if (pos.Y > (row - 2) * 50)
                     {
-                        pos = obj.Position;
                         if (pos.Y < (row + 2) * 50)
                         {
                             return;
@@ -405,7 +404,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 // With 4 or more active fish, spawning in far layer 0 becomes possible; otherwise
                 // it is limited to layers 1 and 2.
                 int layer = MathHelper.GetRandomInt(m_activeFishes >= 4 ? 0 : 1, m_layers.Length);
-                ((GameController)Controller).AddAction(new SimpleAction(() =>
+                Controller.AddAction(new SimpleAction(() =>
                 {
                     StartFish(MathHelper.GetRandomInt(0, s_fishes.Length), layer, MathHelper.GetRandomInt(2, 18),
                         MathHelper.GetRandomInt(layer * 5000 + 3000, 15000));
@@ -418,26 +417,26 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 m_rope.UpdateVisible();
 
                 // Check unhook.
-                FishObject f;
-                if (CheckGearUnhook(out f))
+                FishObject fish;
+                if (CheckGearUnhook(out fish))
                 {
                     m_gearHooked = false;
 
                     // Throw the gear along the fish's heading, e.g. impulse 0.2 moves it 100 px,
                     // clamped to the floor span 200..1680.
-                    float pos = m_gear.Position.X + f.Impulse * 500;
-                    if (pos < 200)
-                        pos = 200;
-                    if (pos > 1680)
-                        pos = 1680;
-                    Vector2 target = new Vector2(pos, 985);
+                    float targetX = m_gear.Position.X + fish.Impulse * 500;
+                    if (targetX < 200)
+                        targetX = 200;
+                    if (targetX > 1680)
+                        targetX = 1680;
+                    Vector2 target = new Vector2(targetX, 985);
                     float dist = target.Distance(m_gear.Position);
                     int time = (int)(dist / s_gearDropSpeed);
                     m_gear.Move(target, time, () =>
                     {
                         CreateBubbles(target);
                     });
-                    m_gear.Rotate(m_gear.Rotation + s_gearRotateSpeed * Math.Sign(f.Impulse) * time, time);
+                    m_gear.Rotate(m_gear.Rotation + s_gearRotateSpeed * Math.Sign(fish.Impulse) * time, time);
 
                     GameSound.PlaySound("error");
                 }
@@ -455,16 +454,15 @@ namespace DORRATRO.BusinessLogic.MiniGames
             Vector2 pos= m_gear.Position;
             
             // Check only 2 middle layer.
-            for (int i = 1; i < 3; i++)
+            for (int i = 1; i < m_layers.Length; i++)
             {
                 foreach (var o in m_layers[i].Children)
                 {
                     if (o is FishObject)
                     {
-                        Vector2 opos = o.Position;
                         // Fish centre in layer coordinates, scaled into scene space before the 200
                         // px hit test.
-                        Vector2 center = new Vector2(opos.X + o.Sprite.Size.X / 2, o.Position.Y + o.Sprite.Size.Y / 2);
+                        Vector2 center = new Vector2(o.Position.X + o.Sprite.Size.X / 2, o.Position.Y + o.Sprite.Size.Y / 2);
                         center *= o.Parent.Scale;
                         if (center.Distance(pos) < 200)
                         {
@@ -491,7 +489,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                     if (o is FishObject)
                     {
                         o.Visible = false;
-                        foreach (var wo in ((FishObject)o).Children)
+                        foreach (var wo in o.Children)
                         {
                             wo.Visible = false;
                         }
@@ -570,17 +568,17 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 }
 
                 // Screen X to scene X, clamped so the magnet stays inside the tank.
-                float dx = (x - Position.X) / Scale;
-                if (dx < 120)
-                    dx = 120;
-                if (dx > 1800)
-                    dx = 1800;
-                m_magnet.Position = new Vector2(dx, m_magnet.Position.Y);
-                m_rope.Position = new Vector2(dx, m_rope.Position.Y);
+                float localX = (x - Position.X) / Scale;
+                if (localX < 120)
+                    localX = 120;
+                if (localX > 1800)
+                    localX = 1800;
+                m_magnet.Position = new Vector2(localX, m_magnet.Position.Y);
+                m_rope.Position = new Vector2(localX, m_rope.Position.Y);
                 if (m_gearHooked)
                 {
                     // A hooked gear follows at the offset fixed when it was caught.
-                    m_gear.Position = new Vector2(dx - m_gearShift, m_gear.Position.Y);
+                    m_gear.Position = new Vector2(localX - m_gearShift, m_gear.Position.Y);
                 }
 
                 return true;
@@ -612,21 +610,20 @@ namespace DORRATRO.BusinessLogic.MiniGames
         void StartMagnetMove()
         {
             m_magnetMove = true;
-            m_magnet.Move(new Vector2(m_magnet.Position.X, 790), s_magnetDownSpeed, StartMagnetReturn);
+            m_magnet.Move(new Vector2(m_magnet.Position.X, 790), s_magnetDownDuration, StartMagnetReturn);
             GameSound.PlaySound("magnet_water");
         }
 
         void StartMagnetReturn()
         {
-            m_magnet.Move(new Vector2(m_magnet.Position.X, 20), s_magnetUpSpeed, EndMagnetReturn);
+            m_magnet.Move(new Vector2(m_magnet.Position.X, 20), s_magnetUpDuration, EndMagnetReturn);
             // Taken at the bottom of the cast, before the catch check, so the gear keeps its side
             // offset.
             m_gearShift = m_magnet.Position.X - m_gear.Position.X;
 
             // Check for hook ware.
-            var pos = m_gear.Position;
             // Catch works if the gear is within 100 px of a point 110 px below the magnet pivot.
-            if (pos.Distance(m_magnet.Position + new Vector2(0, 110)) < 100)
+            if (m_gear.Position.Distance(m_magnet.Position + new Vector2(0, 110)) < 100)
             {
                 m_gearHooked = true;
 
@@ -640,7 +637,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 }
                 // Lifted together with the magnet over the same duration, ending at Y 205 under
                 // the raised magnet.
-                m_gear.Move(new Vector2(m_gear.Position.X, 205), s_magnetUpSpeed);
+                m_gear.Move(new Vector2(m_gear.Position.X, 205), s_magnetUpDuration);
 
                 GameSound.PlaySound("magnet_gear");
             }
@@ -649,7 +646,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
         void CreateBubbles(Vector2 pos)
         {
             BubbleObject bubbles = new BubbleObject(this,
-                                       ((GameController)Controller).CreateSprite("aquarium_bubbles", pos), 2000, -1);
+                                       Controller.CreateSprite("aquarium_bubbles", pos), 2000, -1);
             AddChild(bubbles);
         }
 

@@ -25,7 +25,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
         private bool m_removed;
         private bool m_locked;
 
-        public BaseComics(GameController controller, PlayerBase player, string preffix, Vector2 textPos, params string[] textSprites)
+        public BaseComics(GameController controller, PlayerBase player, string prefix, Vector2 textPos, params string[] textSprites)
             : base(controller, new DummySprite(new Vector2(0, 0), new Vector2(2730, 1536)), WindowFlags.DisableZoom)
         {
             // Fit the 2730x1536 canvas to the screen height, then to the width if it would leave
@@ -40,30 +40,30 @@ namespace DORRATRO.BusinessLogic.MiniGames
             Position = new Vector2((Controller.ScreenWidth - Sprite.Size.X * Scale) / 2, Controller.ScreenHeight - Sprite.Size.Y * Scale);
 
             AddChild(new WindowObject(this, controller.CreateSprite(
-                               String.Concat(preffix, "_back"),
+                               prefix + "_back",
                                new Vector2(341, 0))));
             // Side panels are only built when the 2048-wide central area, scaled, is narrower than
             // the screen, since otherwise they would not be visible.
             if (2048 * Scale < Controller.ScreenWidth)
             {
                 AddChild(new WindowObject(this, controller.CreateSprite(
-                                       String.Concat(preffix, "_left_1"),
+                                       prefix + "_left_1",
                                        new Vector2(0, 0))));
                 AddChild(new WindowObject(this, controller.CreateSprite(
-                                        String.Concat(preffix, "_left_2"),
+                                        prefix + "_left_2",
                                         new Vector2(0, 512))));
                 AddChild(new WindowObject(this, controller.CreateSprite(
-                                        String.Concat(preffix, "_left_3"),
+                                        prefix + "_left_3",
                                         new Vector2(0, 1024))));
 
                 AddChild(new WindowObject(this, controller.CreateSprite(
-                                        String.Concat(preffix, "_right_1"),
+                                        prefix + "_right_1",
                                         new Vector2(2389, 0))));
                 AddChild(new WindowObject(this, controller.CreateSprite(
-                                        String.Concat(preffix, "_right_2"),
+                                        prefix + "_right_2",
                                         new Vector2(2389, 512))));
                 AddChild(new WindowObject(this, controller.CreateSprite(
-                                        String.Concat(preffix, "_right_3"),
+                                        prefix + "_right_3",
                                         new Vector2(2389, 1024))));
             }
 
@@ -72,7 +72,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 var text = new WindowObject(this, controller.CreateSprite(
                                      textSprites[i],
                                      textPos));
-                ((GameController)Controller).AddAction(new SimpleAction(() =>
+                Controller.AddAction(new SimpleAction(() =>
                 {
                     // Captions scheduled before a tap closed the screen must not be added to a
                     // window that is fading out.
@@ -91,10 +91,10 @@ namespace DORRATRO.BusinessLogic.MiniGames
             }
             Blackout(1, AppearDuration);
 
-            ((GameController)Controller).AddAction(new SimpleAction(FadeIn, AppearDuration));
+            Controller.AddAction(new SimpleAction(FadeIn, AppearDuration));
             m_removed = false;
             m_locked = true;
-            ((GameController)Controller).AddAction(new SimpleAction(() => { m_locked = false; }, ClickDelay));
+            Controller.AddAction(new SimpleAction(() => { m_locked = false; }, ClickDelay));
         }
 
         private void FadeIn()
@@ -129,7 +129,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             Controlling = false;
             m_removed = true;
 
-            ((GameController)Controller).AddAction(new SimpleAction(() =>
+            Controller.AddAction(new SimpleAction(() =>
             {
                 base.Remove();
                 if (OnClose != null)
@@ -159,15 +159,15 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
             if (m_blackoutTimeLeft > 0)
             {
-                var t = GameTime.Now - m_lastUpdate;
+                var elapsed = GameTime.Now - m_lastUpdate;
                 // Clamping the step to the time left keeps the value from overshooting the target
                 // on a long frame.
-                if (t > m_blackoutTimeLeft)
+                if (elapsed > m_blackoutTimeLeft)
                 {
-                    t = m_blackoutTimeLeft;
+                    elapsed = m_blackoutTimeLeft;
                 }
-                m_blackoutTimeLeft -= (int)t;
-                m_blackoutValue += m_blackoutVector * t;
+                m_blackoutTimeLeft -= (int)elapsed;
+                m_blackoutValue += m_blackoutVector * elapsed;
             }
             // Refreshed every frame, even when idle, so the next blackout does not count time
             // spent with no fade running.

@@ -139,7 +139,6 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 m_helpButtonVisible = false;
                 m_helpScreenVisible = false;
 
-                buttonScale = Controller.ButtonScale;
                 // The skip button is only created when the player data flags purchases as enabled;
                 // later code checks it for null because of this.
                 if (m_player.Data.ContainsKey("system_purchases") && (bool)m_player.Data["system_purchases"])
@@ -157,7 +156,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 m_resetButton.OnPress += ResetButtonPressed;
                 m_resetButton.Visible = false;
 
-                ((GameController) Controller).AddAction(new SimpleAction(UpdateHelpVisibility, 1));
+                Controller.AddAction(new SimpleAction(UpdateHelpVisibility, 1));
             }
 
             GameSound.PlaySound("open_window");
@@ -200,7 +199,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 if (m_skipButton != null && m_skipButton.Visible) m_skipButton.Sprite.Fade(AppearDuration);
                 if (m_resetButton.Visible) m_resetButton.Sprite.Fade(AppearDuration);
 
-                ((GameController) Controller).AddAction(new SimpleAction(HideHelp, AppearDuration));
+                Controller.AddAction(new SimpleAction(HideHelp, AppearDuration));
             }
             else
             {
@@ -209,11 +208,11 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 if (m_help == null)
                 {
                     m_help = new WindowObject[5];
-                    m_help[1] = new WindowObject(this, ((GameController) Controller).CreateSprite("help_left_" + m_helpFrame, new Vector2(0, 0)));
-                    m_help[2] = new WindowObject(this, ((GameController) Controller).CreateSprite("help_right_" + m_helpFrame, new Vector2(0, 0)));
-                    m_help[3] = new WindowObject(this, ((GameController) Controller).CreateSprite("help_top_" + m_helpFrame, new Vector2(0, 0)));
-                    m_help[4] = new WindowObject(this, ((GameController) Controller).CreateSprite("help_bottom_" + m_helpFrame, new Vector2(0, 0)));
-                    m_help[0] = new WindowObject(this, ((GameController) Controller).CreateSprite(m_helpScreen, new Vector2(0, 1)));
+                    m_help[1] = new WindowObject(this, Controller.CreateSprite("help_left_" + m_helpFrame, new Vector2(0, 0)));
+                    m_help[2] = new WindowObject(this, Controller.CreateSprite("help_right_" + m_helpFrame, new Vector2(0, 0)));
+                    m_help[3] = new WindowObject(this, Controller.CreateSprite("help_top_" + m_helpFrame, new Vector2(0, 0)));
+                    m_help[4] = new WindowObject(this, Controller.CreateSprite("help_bottom_" + m_helpFrame, new Vector2(0, 0)));
+                    m_help[0] = new WindowObject(this, Controller.CreateSprite(m_helpScreen, new Vector2(0, 1)));
 
                 }
 
@@ -313,9 +312,9 @@ namespace DORRATRO.BusinessLogic.MiniGames
         /// </summary>
         private Vector2 AlignPosition(float x, float y)
         {
-            float xx = (int) (x*m_maxScale);
-            float yy = (int)(y * m_maxScale);
-            return new Vector2(xx/m_maxScale, yy/m_maxScale);
+            float pixelX = (int) (x*m_maxScale);
+            float pixelY = (int)(y * m_maxScale);
+            return new Vector2(pixelX/m_maxScale, pixelY/m_maxScale);
         }
 
         public virtual void Realign()
@@ -362,7 +361,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 else
                 {
                     m_helpButton.Sprite.Fade(AppearDuration);
-                    ((GameController) Controller).AddAction(new SimpleAction(() => m_helpButton.Visible = false, AppearDuration));
+                    Controller.AddAction(new SimpleAction(() => m_helpButton.Visible = false, AppearDuration));
                 }
             }
         }
@@ -435,7 +434,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             Controlling = false;
             if ((Flags & WindowFlags.NoAnim) == 0)
             {
-                ((GameController)Controller).AddAction(new SimpleAction(base.Remove, AppearDuration));
+                Controller.AddAction(new SimpleAction(base.Remove, AppearDuration));
                 Move(m_startPosition, AppearDuration);
                 Sprite.Fade(AppearDuration*3/4);
                 foreach (var child in Children)

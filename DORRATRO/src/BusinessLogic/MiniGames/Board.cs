@@ -136,7 +136,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
         private void DrawNail()
         {
-            ((GameController) Controller).AddAction(new SimpleAction(DoDrawNail, 500));
+            Controller.AddAction(new SimpleAction(DoDrawNail, 500));
         }
 
         private void DoDrawNail()
@@ -157,7 +157,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
         private void ShowBoard()
         {
-            ((GameController) Controller).AddAction(new SimpleAction(DoShowBoard, 500));
+            Controller.AddAction(new SimpleAction(DoShowBoard, 500));
         }
 
         private void DoShowBoard()
@@ -176,7 +176,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             m_nailDrawerFar.Sprite.Fade(1000);
             m_nailDrawerNear.Sprite.Fade(1000);
 
-            ((GameController) Controller).AddAction(new SimpleAction(HideMisc, 1000));
+            Controller.AddAction(new SimpleAction(HideMisc, 1000));
 
             // Input returns here, while the fades are still running.
             Controlling = true;

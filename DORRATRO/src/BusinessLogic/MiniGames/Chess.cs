@@ -47,7 +47,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 int y = i / 5;
                 // Each cell centre is half a cell in from its corner, nudged 1 px left and 16 px
                 // up; for index 7 (x=2, y=1) that gives (606.5, 348.5) relative to m_boardStart.
-                s_positions[i] = new Vector2(((float)x + 0.5f) * s_cellSize - 1.0f, ((float)y + 0.5f) * s_cellSize - 16.0f);
+                s_positions[i] = new Vector2((x + 0.5f) * s_cellSize - 1.0f, (y + 0.5f) * s_cellSize - 16.0f);
             }
         }
 
@@ -100,7 +100,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             {
                 m_cells[i] = 0;
             }
-            ((GameController)Controller).AddAction(new SimpleAction(PutFigures, 1));
+            Controller.AddAction(new SimpleAction(PutFigures, 1));
         }
 
         private void PutFigures()
@@ -111,15 +111,15 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 m_cells[i] = figure;
                 if (figure != 0)
                 {
-                    var sprite = ((GameController)Controller).CreateSprite(s_chessSmall[figure], m_boardStart + s_positions[i]);
+                    var sprite = Controller.CreateSprite(s_chessSmall[figure], m_boardStart + s_positions[i]);
                     sprite.PivotShift = new Vector2(0.5f, 0.5f);
                     // Only white pieces (codes 7 and above) can be picked up.
-                    var chess = new ChessObject(this, sprite, figure, i, figure >= 7);
-                    if (figure == 6)
+                    var chess = new ChessObject(this, sprite, figure, i, figure >= (int)ChessFigures.Pawn_White);
+                    if (figure == (int)ChessFigures.King_Black)
                     {
                         m_blackKing = chess;
                     }
-                    else if (figure == 12)
+                    else if (figure == (int)ChessFigures.King_White)
                     {
                         m_whiteKing = chess;
                     }
@@ -227,14 +227,14 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
             // Touch coordinates are turned into the panel's local, unscaled space so they match
             // m_boardStart and s_positions.
-            float xx = (x - Position.X) / Scale;
-            float yy = (y - Position.Y) / Scale;
+            float localX = (x - Position.X) / Scale;
+            float localY = (y - Position.Y) / Scale;
 
             bool valid = false;
             int cell = -1;
             if (m_drag != null)
             {
-                cell = GetCell(xx, yy);
+                cell = GetCell(localX, localY);
                 valid = ValidCell(cell, m_drag.Index, m_drag.Figure);
             }
 
@@ -269,11 +269,11 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
             if (m_drag != null)
             {
-                m_drag.Position = new Vector2(xx, yy);
+                m_drag.Position = new Vector2(localX, localY);
                 if (!valid)
                 {
                     // The dragged piece is tinted while over a cell it cannot reach.
-                    m_drag.Sprite.ColorTint(unchecked ((int)0x4f800000));
+                    m_drag.Sprite.ColorTint(0x4f800000);
                 }
                 else
                 {
@@ -292,7 +292,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                     {
                         m_dragOld = (ChessObject)obj;
                         m_dragOld.Visible = false;
-                        m_drag = new ChessObject(this, ((GameController)Controller).CreateSprite(s_chessBig[m_dragOld.Figure], new Vector2(xx, yy)), m_dragOld.Figure, m_dragOld.Index, true);
+                        m_drag = new ChessObject(this, Controller.CreateSprite(s_chessBig[m_dragOld.Figure], new Vector2(localX, localY)), m_dragOld.Figure, m_dragOld.Index, true);
                         // This pivot keeps the big copy offset from the finger instead of centred
                         // under it.
                         m_drag.Sprite.PivotShift = new Vector2(0.78f, 0.78f);
@@ -323,8 +323,8 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
             GameSound.PlaySound("set");
 
-            ((GameController)Controller).AddAction(new SimpleAction(AppearBlackKing, 1000));
-            ((GameController)Controller).AddAction(new SimpleAction(AppearBlack, 2000));
+            Controller.AddAction(new SimpleAction(AppearBlackKing, 1000));
+            Controller.AddAction(new SimpleAction(AppearBlack, 2000));
         }
 
         private void AppearBlackKing()
@@ -345,7 +345,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 }
             }
 
-            ((GameController)Controller).AddAction(new SimpleAction(AppearWhite, 1000));
+            Controller.AddAction(new SimpleAction(AppearWhite, 1000));
         }
 
         private void AppearWhite()
@@ -359,7 +359,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 }
             }
 
-            ((GameController)Controller).AddAction(new SimpleAction(StartGame, AppearDuration));
+            Controller.AddAction(new SimpleAction(StartGame, AppearDuration));
         }
 
         private void StartGame()
@@ -386,7 +386,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
         private void EndKingMove()
         {
-            ((GameController)Controller).AddAction(new SimpleAction(CompleteGame, 1500));
+            Controller.AddAction(new SimpleAction(CompleteGame, 1500));
         }
 
         /// <summary>
@@ -404,7 +404,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                     obj.Sprite.Fade(500);
                 }
             }
-            ((GameController)Controller).AddAction(new SimpleAction(DoCompleteGame, 500));
+            Controller.AddAction(new SimpleAction(DoCompleteGame, 500));
         }
 
         private void DoCompleteGame()
@@ -439,15 +439,15 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 return -1;
             }
 
-            int xx = (int)((x - m_boardStart.X) / s_cellSize);
-            int yy = (int)((y - m_boardStart.Y) / s_cellSize);
+            int column = (int)((x - m_boardStart.X) / s_cellSize);
+            int row = (int)((y - m_boardStart.Y) / s_cellSize);
 
-            if (xx >= 5 || yy >= 4)
+            if (column >= 5 || row >= 4)
             {
                 return -1;
             }
 
-            return xx + yy * 5;
+            return column + row * 5;
         }
 
         /// <summary>

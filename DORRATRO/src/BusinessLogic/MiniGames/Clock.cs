@@ -23,7 +23,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
         private int m_hours;
 
         private WindowObject m_drag;
-        private bool m_draged;
+        private bool m_dragged;
 
         private long m_nextSound;
 
@@ -149,7 +149,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
                     // The press is consumed even when it misses both hands.
                     if (m_drag != null)
-                        m_draged = false;
+                        m_dragged = false;
                     return true;
                 }
                 return false;
@@ -158,7 +158,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             {
                 // A press and release with no move in between is a tap, which steps the hand one
                 // unit.
-                if (!m_draged)
+                if (!m_dragged)
                 {
                     if (m_drag == m_arrow1)
                         MoveArrow1();
@@ -172,7 +172,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             }
             else if (m_drag != null)
             {
-                m_draged = true;
+                m_dragged = true;
 
                 // The angle is measured around the shared hand pivot, m_arrow1's position, for
                 // both hands.

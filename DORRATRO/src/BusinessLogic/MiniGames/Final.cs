@@ -123,9 +123,8 @@ namespace DORRATRO.BusinessLogic.MiniGames
 				{
 					var coin = new TaggedObject(this, controller.CreateSprite("final_coins", s_coinGameStart
 							+ new Vector2(i % s_coinGameSize, i / s_coinGameSize) * s_coinGameStep));
-					int frame = s_coinsField[i];
 					coin.Tag = i;
-					coin.Sprite.Frame = frame;
+					coin.Sprite.Frame = s_coinsField[i];
 					m_coins[i] = coin;
 					AddChild(coin);
 				}
@@ -165,10 +164,10 @@ namespace DORRATRO.BusinessLogic.MiniGames
 				AddChild(m_cloud);
 
 				// Pipes
-				m_pipes = new TaggedObject[m_pipePositions.Length];
+				m_pipes = new TaggedObject[s_pipePositions.Length];
 				for (int i = 0; i < m_pipes.Length; i++)
 				{
-					m_pipes[i] = new TaggedObject(this, controller.CreateSprite(m_pipeTypes[i], new Vector2(696, m_pipePositions[i])));
+					m_pipes[i] = new TaggedObject(this, controller.CreateSprite(s_pipeTypes[i], new Vector2(696, s_pipePositions[i])));
 					m_pipes[i].Sprite.PivotShift = new Vector2(0.5f, 0.5f);
 					AddChild(m_pipes[i]);
 
@@ -233,7 +232,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 					// layout stays solvable.
 					while (m_pipeGame[1] == null || m_pipeGame[1].Type != 0)
 					{
-						int cell = MathHelper.GetRandomInt(0, 16);
+						int cell = MathHelper.GetRandomInt(0, m_pipeGame.Length);
 						if (m_pipeGame[cell] == null)
 						{
 							continue;
@@ -515,8 +514,8 @@ namespace DORRATRO.BusinessLogic.MiniGames
 						}
 					}
 
-					float dx = (x - Position.X) / Scale;
-					float dy = (y - Position.Y) / Scale;
+					float localX = (x - Position.X) / Scale;
+					float localY = (y - Position.Y) / Scale;
 
 					if (m_pipeGameDrag == null)
 					{
@@ -525,8 +524,8 @@ namespace DORRATRO.BusinessLogic.MiniGames
 							if (m_pipeGame[i] != null && m_pipeGame[i].Sprite.HitTest(x, y))
 							{
 								m_pipeGameDrag = m_pipeGame[i];
-								m_pipeGameDragStart = new Vector2(dx, dy);
-								m_pipeGameDragShift = m_pipeGame[i].Position - new Vector2(dx, dy);
+								m_pipeGameDragStart = new Vector2(localX, localY);
+								m_pipeGameDragShift = m_pipeGame[i].Position - new Vector2(localX, localY);
 								return true;
 							}
 						}
@@ -534,7 +533,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 					else
 					{
 						float diffX = 0, diffY = 0;
-						var pos = new Vector2(dx, dy) - m_pipeGameDragStart;
+						var pos = new Vector2(localX, localY) - m_pipeGameDragStart;
 						// A drag follows only its dominant axis. On a tie the vertical axis is
 						// used.
 						if (Math.Abs(pos.X) > Math.Abs(pos.Y))
@@ -593,8 +592,8 @@ namespace DORRATRO.BusinessLogic.MiniGames
 							// step is legal. This stops it from sliding over a blocked cell.
 							if (CanMove(m_pipeGameDrag, Math.Sign(diffX), Math.Sign(diffY)))
 							{
-								m_pipeGameDrag.Position = new Vector2(diffX != 0 ? dx + m_pipeGameDragShift.X : m_pipeGameDrag.Position.X,
-									diffY != 0 ? dy + m_pipeGameDragShift.Y : m_pipeGameDrag.Position.Y);
+								m_pipeGameDrag.Position = new Vector2(diffX != 0 ? localX + m_pipeGameDragShift.X : m_pipeGameDrag.Position.X,
+									diffY != 0 ? localY + m_pipeGameDragShift.Y : m_pipeGameDrag.Position.Y);
 							}
 						}
 						return true;
@@ -611,9 +610,9 @@ namespace DORRATRO.BusinessLogic.MiniGames
 			}
 			else if (!Player.Data.ContainsKey("final_coin_game_win"))
 			{
-				float dx = (x - Position.X) / Scale;
-				float dy = (y - Position.Y) / Scale;
-				int cell = GetCoinCell(dx, dy);
+				float localX = (x - Position.X) / Scale;
+				float localY = (y - Position.Y) / Scale;
+				int cell = GetCoinCell(localX, localY);
 				if (unpress && m_coinGameDrag != null)
 				{
 					// Dropping a coin on an adjacent cell swaps it. Any other drop, including one
@@ -643,7 +642,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 					{
 						if (i != cell && CanSwapCoins(cell, i))
 						{
-							var sprite = new WindowObject(this, ((GameController)Controller).CreateSprite("ring_yes", m_coins[i].Position));
+							var sprite = new WindowObject(this, Controller.CreateSprite("ring_yes", m_coins[i].Position));
 							sprite.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
 							AddChild(sprite);
 							m_coinsSelection.Add(sprite);
@@ -654,7 +653,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 				}
 				if (m_coinGameDrag != null)
 				{
-					m_coinGameDrag.Position = new Vector2(dx, dy);
+					m_coinGameDrag.Position = new Vector2(localX, localY);
 					return true;
 				}
 			}
@@ -838,7 +837,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 			// The locks slide apart over 1000 ms. HideTop starts after 1500 ms, so the slide
 			// finishes first.
 			m_gameLockBottom.Move(new Vector2(1706, 1000), 1000, null);
-			((GameController)Controller).AddAction(new SimpleAction(HideTop, 1500));
+			Controller.AddAction(new SimpleAction(HideTop, 1500));
 		}
 
 		private void HideTop()
@@ -871,7 +870,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 			{
 				m_coins[i].Sprite.Fade(1000);
 			}
-			((GameController)Controller).AddAction(new SimpleAction(FinishHide, 1100));
+			Controller.AddAction(new SimpleAction(FinishHide, 1100));
 		}
 
 		private void FinishHide()
@@ -910,7 +909,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 			GameSound.PlaySound("trumpet_01");
 			m_sprayBulbPress.Visible = true;
 			m_sprayBulbPress.Sprite.FadeIn(500);
-			((GameController)Controller).AddAction(new SimpleAction(MoveCloud, 400));
+			Controller.AddAction(new SimpleAction(MoveCloud, 400));
 		}
 
 		private void MoveCloud()
@@ -947,7 +946,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 			m_scissorsCutTop.Visible = true;
 			m_scissorsCutBottom.Visible = true;
 			m_scissorsCutCenter.Visible = true;
-			((GameController)Controller).AddAction(new SimpleAction(CutFirstRope, 750));
+			Controller.AddAction(new SimpleAction(CutFirstRope, 750));
 		}
 
 		private void CutFirstRope()
@@ -965,7 +964,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 			m_scissorsCutTop.Rotate(0, 100);
 			// The rope fades only after the blades have closed.
 			m_scissorsCutBottom.Rotate(0, 100, () => m_ropeLeft.Sprite.Fade(100));
-			((GameController)Controller).AddAction(new SimpleAction(CutSecondRope, 750));
+			Controller.AddAction(new SimpleAction(CutSecondRope, 750));
 		}
 
 		private void CutSecondRope()
@@ -982,8 +981,8 @@ namespace DORRATRO.BusinessLogic.MiniGames
 			GameSound.PlaySound("scissors");
 			m_scissorsCutTop.Rotate(0, 100);
 			m_scissorsCutBottom.Rotate(0, 100, () => m_ropeRight.Sprite.Fade(100));
-			((GameController)Controller).AddAction(new SimpleAction(HideScissors, 500));
-			((GameController)Controller).AddAction(new SimpleAction(GameOver, 2000));
+			Controller.AddAction(new SimpleAction(HideScissors, 500));
+			Controller.AddAction(new SimpleAction(GameOver, 2000));
 		}
 
 		private void HideScissors()
@@ -1039,7 +1038,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 				}
 			}
 
-			public int SourceInder
+			public int SourceIndex
 			{
 				get
 				{
@@ -1101,11 +1100,11 @@ namespace DORRATRO.BusinessLogic.MiniGames
 		private WindowObject m_ropeRight;
 
 		private TaggedObject[] m_pipes;
-		private readonly static float[] m_pipePositions = new float[] { 516, 659, 946, 371, 802 };
-		private readonly static string[] m_pipeTypes = new string[] { "final_tube2", "final_tube2", "final_tube2", "final_tube1", "final_tube1" };
+		private readonly static float[] s_pipePositions = new float[] { 516, 659, 946, 371, 802 };
+		private readonly static string[] s_pipeTypes = new string[] { "final_tube2", "final_tube2", "final_tube2", "final_tube1", "final_tube1" };
 		/// <summary>
 		/// These are the solved quarter-turn counts for each pipe, in the same order as
-		/// m_pipePositions.
+		/// s_pipePositions.
 		/// </summary>
 		private readonly static int[] s_pipeRotations = new int[] { 1, 0, 1, 0, 0 };
 

@@ -139,7 +139,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             var savedArray = LoadGame();
             // Rebuilds the positions from a new shuffle. The loop updates each magnet's Index but
             // does not reorder m_magnets.
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < s_positions.Length; i++)
             {
                 foreach (var magnet in m_magnets)
                 {
@@ -162,7 +162,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                     // Only an entry with exactly five parts is accepted. Bad or short data, or a
                     // parse failure, falls back to a new shuffle.
                     var split = Player.Data["fridge_data"].ToString().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-                    if (split.Length == 5)
+                    if (split.Length == s_positions.Length)
                     {
                         var result = new int[split.Length];
                         for (int i = 0; i < split.Length; i++)
@@ -181,10 +181,10 @@ namespace DORRATRO.BusinessLogic.MiniGames
             // Inserting each i at a random position from 0 to i builds a random permutation of
             // 0..4.
             var list = new List<int>();
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < s_positions.Length; i++)
             {
-                var insterIndex = MathHelper.GetRandomInt(0, i + 1);
-                list.Insert(insterIndex, i);
+                var insertIndex = MathHelper.GetRandomInt(0, i + 1);
+                list.Insert(insertIndex, i);
             }
 
             return list.ToArray();
@@ -194,7 +194,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
         {
             var buffer = new StringBuilder();
             // Writes the slots in target order, the same format that LoadGame reads.
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < s_positions.Length; i++)
             {
                 foreach (var magnet in m_magnets)
                 {
@@ -390,7 +390,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             return -1;
         }
 
-        private void PutMagnet(float x, float y, int id, string value, string item)
+        private void PutMagnet(float x, float y, int id, string dataKey, string item)
         {
             for (int i = 0; i < m_magnets.Length; i++)
             {
@@ -422,7 +422,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                         }
                     }
 
-                    Player.Data[value] = true;
+                    Player.Data[dataKey] = true;
                     magnet.Visible = true;
                     Player.RemoveItem(item);
                     CheckCompleted();

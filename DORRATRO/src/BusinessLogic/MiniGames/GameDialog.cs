@@ -10,7 +10,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 		private ButtonObject m_button;
 		
 		public GameDialog(GameController controller, PlayerBase player, String text, String button)
-			: base(controller, controller.CreateSprite("dialog_medium", new Vector2(0, 0)), player, (WindowFlags)34, null, 0)
+			: base(controller, controller.CreateSprite("dialog_medium", new Vector2(0, 0)), player, WindowFlags.Modal | WindowFlags.NoAnim, null, 0)
 		{		
 			// Centres the dialog within the screen area between the top and bottom padding, using
 			// the scaled sprite size.

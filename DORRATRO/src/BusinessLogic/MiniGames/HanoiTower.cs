@@ -330,12 +330,12 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
                         if (evalCell != -1 && ValidCell(evalCell, -1, 4))
                         {
-                            HanoiObject n = new HanoiObject(this,
+                            HanoiObject figure = new HanoiObject(this,
                                 Controller.CreateSprite("hanoi_figure_4", s_positions[evalCell]), 4, evalCell, true);
-                            n.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
-                            AddChild(n);
+                            figure.Sprite.PivotShift = new Vector2(0.5f, 0.5f);
+                            AddChild(figure);
 
-                            m_figures.Add(n);
+                            m_figures.Add(figure);
 
                             Player.RemoveItem("item_hanoi_figure");
 

@@ -3,7 +3,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
     using RunMobile.Utility;
     using RunMobile.UI;
 
-    public partial class Lever : BaseMiniGame
+    public class Lever : BaseMiniGame
     {
         /// <summary>
         /// Lights and fuse are built only when the fuse is not yet in, so they are null once

@@ -114,7 +114,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 {
                     var originals = Player.Data["painting_data"].ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                     // 42 is 7 * 6 pieces. A save from a different grid size is ignored.
-                    if (originals.Length == 42)
+                    if (originals.Length == m_cells.Length)
                     {
                         var result = new Pair<int, int>[originals.Length];
                         for (int ii = 0; ii < originals.Length; ii++)
@@ -288,13 +288,13 @@ namespace DORRATRO.BusinessLogic.MiniGames
                     {
                         // Distance of the finger from where the drag began. Below 10 units the
                         // axis is still undecided.
-                        var dragPosition = m_drag.Position - new Vector2(localX, localY) - m_dragShift;
-                        if (dragPosition.Length() < 10)
+                        var dragOffset = m_drag.Position - new Vector2(localX, localY) - m_dragShift;
+                        if (dragOffset.Length() < 10)
                             return true;
 
                         // Horizontal movement carries a whole column, which has m_gameHeight
                         // pieces.
-                        if (Math.Abs(dragPosition.X) > Math.Abs(dragPosition.Y))
+                        if (Math.Abs(dragOffset.X) > Math.Abs(dragOffset.Y))
                         {
                             m_dragColumn = new PaintingObject[m_gameHeight];
                             var dragIndex = 0;
@@ -328,26 +328,26 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
                     if (m_dragColumn != null)
                     {
-                        // onY holds a column index here: the column under the piece centre.
-                        var onY = cell % m_gameWidth;
+                        // The column under the piece centre.
+                        var targetColumn = cell % m_gameWidth;
                         for (int ii = 0; ii < m_dragColumn.Length; ii++)
                             m_dragColumn[ii].Position = new Vector2(localX + m_dragShift.X, m_dragColumn[ii].Position.Y);
-                        if (m_drag.X != onY)
+                        if (m_drag.X != targetColumn)
                         {
-                            if (m_drag.X < onY)
+                            if (m_drag.X < targetColumn)
                             {
                                 // The drag moves by at most one column per touch event. The
                                 // neighbouring column shifts back into the gap.
-                                onY = m_drag.X + 1;
-                                for (var ii = m_drag.X + 1; ii <= onY; ii++)
+                                targetColumn = m_drag.X + 1;
+                                for (var ii = m_drag.X + 1; ii <= targetColumn; ii++)
                                     foreach (var obj in m_cells)
                                         if (obj.X == ii)
                                             obj.MoveTo(obj.X - 1 + obj.Y * m_gameWidth, s_putSpeed, null);
                             }
-                            else if (m_drag.X > onY)
+                            else if (m_drag.X > targetColumn)
                             {
-                                onY = m_drag.X - 1;
-                                for (var ii = onY; ii <= m_drag.X - 1; ii++)
+                                targetColumn = m_drag.X - 1;
+                                for (var ii = targetColumn; ii <= m_drag.X - 1; ii++)
                                     foreach (var obj in m_cells)
                                         if (obj.X == ii)
                                             obj.MoveTo(obj.X + 1 + obj.Y * m_gameWidth, s_putSpeed, null);
@@ -355,38 +355,38 @@ namespace DORRATRO.BusinessLogic.MiniGames
                             // Only the logical column changes here. The dragged pieces follow the
                             // finger and snap into place on release.
                             for (int ii = 0; ii < m_dragColumn.Length; ii++)
-                                m_dragColumn[ii].X = onY;
+                                m_dragColumn[ii].X = targetColumn;
                         }
                     }
                     else if (m_dragRow != null)
                     {
-                        // onX holds a row index here: the row under the piece centre.
-                        var onX = cell / m_gameWidth;
+                        // The row under the piece centre.
+                        var targetRow = cell / m_gameWidth;
                         for (int ii = 0; ii < m_dragRow.Length; ii++)
                             m_dragRow[ii].Position = new Vector2(m_dragRow[ii].Position.X, localY + m_dragShift.Y);
 
-                        if (m_drag.Y != onX)
+                        if (m_drag.Y != targetRow)
                         {
-                            if (m_drag.Y < onX)
+                            if (m_drag.Y < targetRow)
                             {
                                 // The row moves the same way, one step per event, with the
                                 // neighbouring row shifting into the gap.
-                                onX = m_drag.Y + 1;
-                                for (int ii = m_drag.Y + 1; ii <= onX; ii++)
+                                targetRow = m_drag.Y + 1;
+                                for (int ii = m_drag.Y + 1; ii <= targetRow; ii++)
                                     foreach (var obj in m_cells)
                                         if (obj.Y == ii)
                                             obj.MoveTo(obj.X + (obj.Y - 1) * m_gameWidth, s_putSpeed, null);
                             }
-                            else if (m_drag.Y > onX)
+                            else if (m_drag.Y > targetRow)
                             {
-                                onX = m_drag.Y - 1;
-                                for (int ii = onX; ii <= m_drag.Y - 1; ii++)
+                                targetRow = m_drag.Y - 1;
+                                for (int ii = targetRow; ii <= m_drag.Y - 1; ii++)
                                     foreach (var obj in m_cells)
                                         if (obj.Y == ii)
                                             obj.MoveTo(obj.X + (obj.Y + 1) * m_gameWidth, s_putSpeed, null);
                             }
                             for (int ii = 0; ii < m_dragRow.Length; ii++)
-                                m_dragRow[ii].Y = onX;
+                                m_dragRow[ii].Y = targetRow;
                         }
                     }
                 }
@@ -451,7 +451,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             m_figureGlow.Visible = true;
             m_figureGlow.Sprite.FadeIn(100);
             AddChild(m_figureGlow);
-            (Controller as GameController).AddAction(new SimpleAction(GlowFigure, 100));
+            Controller.AddAction(new SimpleAction(GlowFigure, 100));
         }
 
         private void GlowFigure()

@@ -127,7 +127,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 try
                 {
                     var originals = Player.Data["radio_data"].ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-                    if (originals.Length == 4)
+                    if (originals.Length == m_lines.Length)
                     {
                         var result = new int[originals.Length];
                         for (int ii = 0; ii < originals.Length; ii++)
@@ -350,7 +350,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             // Input is blocked for 1100 ms until the radio opens, and for 500 ms more until
             // GameOpened.
             Controlling = false;
-            (Controller as GameController).AddAction(new SimpleAction(OpenGame, 1100));
+            Controller.AddAction(new SimpleAction(OpenGame, 1100));
         }
 
         private void OpenGame()
@@ -362,7 +362,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             m_radioLid.Sprite.FadeIn(AppearDuration);
             m_videoTape.Sprite.FadeIn(AppearDuration);
             GameSound.PlaySound("open_box_01");
-            (Controller as GameController).AddAction(new SimpleAction(GameOpened, 500));
+            Controller.AddAction(new SimpleAction(GameOpened, 500));
         }
 
         private void GameOpened()

@@ -13,7 +13,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
         /// <summary>
         /// Скорость перемещения фигур.
         /// </summary>
-        private static readonly int s_shuffleSpeed;
+        private static readonly int s_moveSpeed;
         /// <summary>
         /// Ширина фигуры.
         /// </summary>
@@ -368,7 +368,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
             {
                 // Сдвигаем фигуры по кольцу
                 int index = s_paths[path][(i + 1) % s_paths[path].Length];
-                targets[i].MoveTo(index, animate ? s_shuffleSpeed : 0, null);
+                targets[i].MoveTo(index, animate ? s_moveSpeed : 0, null);
                 targets[i].Index = index;
             }
         }
@@ -410,7 +410,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 m_buttons[i].Sprite.Fade(AppearDuration);
             }
 
-            ((GameController)Controller).AddAction(new SimpleAction(HideFigures, 3000)); // Добавляем задержку перед скрытием фигур
+            Controller.AddAction(new SimpleAction(HideFigures, 3000)); // Добавляем задержку перед скрытием фигур
         }
 
         /// <summary>
@@ -427,7 +427,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 m_figures[i].Sprite.Fade(AppearDuration); // Прячем фигуры
             }
             GameSound.PlaySound("open_box_01");
-            ((GameController)Controller).AddAction(new SimpleAction(OpenBox, AppearDuration));
+            Controller.AddAction(new SimpleAction(OpenBox, AppearDuration));
         }
 
         /// <summary>
@@ -466,7 +466,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
 
         static ShoeBox()
         {
-            s_shuffleSpeed = 1;
+            s_moveSpeed = 1;
 
             s_figureWidth = 336;
             s_figureHeight = 344;
@@ -499,12 +499,12 @@ namespace DORRATRO.BusinessLogic.MiniGames
             // apart, so the cells interlock. For example, cell 0 is at (306 + 168, 198) = (474,
             // 198) and cell 5 is at (306 + 336, 198 + 172) = (642, 370).
             s_positions = new Vector2[22];
-            int num = 0;
+            int index = 0;
             for (int i = 0; i < 5; i++)
             {
                 for (int j = 0; j < (i % 2 != 0 ? 5 : 4); j++)
                 {
-                    s_positions[num++] = s_boardPosition + new Vector2((j + (i % 2 != 0 ? 0 : 0.5f)) * (s_figureWidth + s_figureSpace), i * (s_figureHeight / 2 + s_figureSpace));
+                    s_positions[index++] = s_boardPosition + new Vector2((j + (i % 2 != 0 ? 0 : 0.5f)) * (s_figureWidth + s_figureSpace), i * (s_figureHeight / 2 + s_figureSpace));
                 }
             }
 
@@ -512,12 +512,12 @@ namespace DORRATRO.BusinessLogic.MiniGames
             // figure. Each button sits at the middle of its ring: button 0 is at (474, 369),
             // between cells 0 and 9.
             s_buttonPositions = new Vector2[11];
-            num = 0;
+            index = 0;
             for (int i = 0; i < 3; i++)
             {
                 for (int j = 0; j < (i % 2 != 0 ? 3 : 4); j++)
                 {
-                    s_buttonPositions[num++] = s_buttonPosition + new Vector2((j + (i % 2 != 0 ? 0.5f : 0f)) * (s_figureWidth + s_figureSpace), i * (s_figureHeight / 2 + s_figureSpace));
+                    s_buttonPositions[index++] = s_buttonPosition + new Vector2((j + (i % 2 != 0 ? 0.5f : 0f)) * (s_figureWidth + s_figureSpace), i * (s_figureHeight / 2 + s_figureSpace));
                 }
             }
         }
@@ -578,7 +578,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 Vector2 target = ShoeBox.s_positions[cell];
                 if (speed != 0)
                 {
-                    // The duration is the pixel distance divided by speed. With s_shuffleSpeed =
+                    // The duration is the pixel distance divided by speed. With s_moveSpeed =
                     // 1, a step from cell 0 (474, 198) to cell 5 (642, 370) is about 240 pixels,
                     // so it takes about 240.
                     Move(target, (int)(target.Distance(Position) / speed), callback);

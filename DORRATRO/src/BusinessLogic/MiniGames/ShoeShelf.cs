@@ -122,17 +122,17 @@ namespace DORRATRO.BusinessLogic.MiniGames {
 					targetList.Insert(randomTargetIndex, i);
 				}
 			} else {
-				int[] targetArray = new int[6];
-				int[] indexArray = new int[6];
+				int[] targetArray = new int[m_shoes.Length];
+				int[] indexArray = new int[m_shoes.Length];
 
 				for (int i = 0; i < m_shoes.Length; i++) {
 					// Each saved shoe is three numbers: ID, TargetIndex, Index.
-					int index = loadedGame[i * 3];
+					int id = loadedGame[i * 3];
 
 					// targetArray[target] = id rebuilds the list whose IndexOf(id) gives the
 					// target, matching the fresh path.
-					targetArray[loadedGame[i * 3 + 1]] = index;
-					indexArray[index] = loadedGame[i * 3 + 2];
+					targetArray[loadedGame[i * 3 + 1]] = id;
+					indexArray[id] = loadedGame[i * 3 + 2];
 				}
 
 				targetList.AddRange(targetArray);
@@ -145,7 +145,7 @@ namespace DORRATRO.BusinessLogic.MiniGames {
 				// offsets below come from that same list, so a shoe at its target cancels its row.
 				int targetIndex = targetList.IndexOf(i);
 
-				m_shoes[index] = new ShoeObject(this, ((GameController)Controller).CreateSprite("shoe_" + (i + 1), s_positions[index]), i, targetIndex, index, s_weights[i]);
+				m_shoes[index] = new ShoeObject(this, controller.CreateSprite("shoe_" + (i + 1), s_positions[index]), i, targetIndex, index, s_weights[i]);
 				m_shoes[index].Sprite.PivotShift = new Vector2(0.52f, 0.66f);
 				AddChild(m_shoes[index]);
 
@@ -282,16 +282,16 @@ namespace DORRATRO.BusinessLogic.MiniGames {
 		}
 
 		protected override void OnLevelSkip() {
-			ShoeObject[] ret = new ShoeObject[m_shoes.Length];
+			ShoeObject[] newList = new ShoeObject[m_shoes.Length];
 
 			for (int i = 0; i < m_shoes.Length; i++) {
 				// Placing every shoe at its target makes all rows balance.
 				m_shoes[i].MoveTo(m_shoes[i].TargetIndex, 0, null);
 				m_shoes[i].Index = m_shoes[i].TargetIndex;
-				ret[m_shoes[i].TargetIndex] = m_shoes[i];
+				newList[m_shoes[i].TargetIndex] = m_shoes[i];
 			}
 
-			m_shoes = ret;
+			m_shoes = newList;
 			UpdateWeights(false);
 		}
 
@@ -405,7 +405,7 @@ namespace DORRATRO.BusinessLogic.MiniGames {
 			return false;
 		}
 
-		private void PutShoe(float x, float y, int id, string value, string item) {
+		private void PutShoe(float x, float y, int id, string dataKey, string item) {
 			for (int i = 0; i < m_shoes.Length; i++) {
 				ShoeObject shoe = m_shoes[i];
 
@@ -435,7 +435,7 @@ namespace DORRATRO.BusinessLogic.MiniGames {
 					}
 				}
 				
-				Player.Data[value] = true;
+				Player.Data[dataKey] = true;
 				shoe.Visible = true;
 				UpdateWeights(true);
 				UpdateHelpVisibility();

@@ -38,12 +38,12 @@ namespace DORRATRO.BusinessLogic.MiniGames
             {
                 Controlling = false;
                 Player.Data["suitcase_open"] = true;
-                var key = new WindowObject(this, ((GameController)Controller).CreateSprite("suitcase_key", new Vector2(750, 400)));
+                var key = new WindowObject(this, Controller.CreateSprite("suitcase_key", new Vector2(750, 400)));
                 AddChild(key);
                 GameSound.PlaySound("open_suitcase");
                 // The key stops on its last frame, turned, before the case opens.
-                ((GameController)Controller).AddAction(new SimpleAction(key.Sprite.Pause, 300));
-                ((GameController)Controller).AddAction(new SimpleAction(OpenFinal, 1000));
+                Controller.AddAction(new SimpleAction(key.Sprite.Pause, 300));
+                Controller.AddAction(new SimpleAction(OpenFinal, 1000));
             }
             else
             {
