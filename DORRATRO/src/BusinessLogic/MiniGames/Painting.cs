@@ -13,8 +13,8 @@ namespace DORRATRO.BusinessLogic.MiniGames
     public class Painting : BaseMiniGame
     {
         /// <summary>
-        /// Width and height must match the 42 entries LoadGame expects and the frames of the
-        /// painting_picture sprite.
+        /// Width and height must match the frames of the painting_picture sprite; LoadGame expects
+        /// one saved entry per piece.
         /// </summary>
         int m_gameWidth = 7;
         int m_gameHeight = 6;
@@ -113,7 +113,7 @@ namespace DORRATRO.BusinessLogic.MiniGames
                 try
                 {
                     var originals = Player.Data["painting_data"].ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-                    // 42 is 7 * 6 pieces. A save from a different grid size is ignored.
+                    // One entry per piece (7 * 6). A save from a different grid size is ignored.
                     if (originals.Length == m_cells.Length)
                     {
                         var result = new Pair<int, int>[originals.Length];
